@@ -26,7 +26,7 @@ namespace ellevo.acquire
             this.lockMode = lockMode;
             this.disposed = false;
 
-            if (lockMode == LockMode.lmRead)
+            if (lockMode == LockMode.read)
             {
                 if (ComponentAccessLock.readLockCount == 0)
                 {
@@ -48,7 +48,7 @@ namespace ellevo.acquire
         {
             if (!disposed)
             {
-                if (this.lockMode == LockMode.lmRead)
+                if (this.lockMode == LockMode.read)
                 {
                     if (ComponentAccessLock.readLockCount > 0)
                     {

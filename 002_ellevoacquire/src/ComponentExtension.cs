@@ -1,4 +1,3 @@
-using ellevo.shared;
 
 namespace ellevo.acquire
 {

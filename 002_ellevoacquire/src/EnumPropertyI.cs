@@ -315,7 +315,7 @@ namespace ellevo.acquire
         {
             int result;
             // Passing 0 for the name buffer and its length requests only the value of entry index.
-            var err = OBJ_GetIDictEntry(hObj, 0, 0, &result, index);
+            var err = OBJ_GetIDictEntry(hObj, 0, 0, out result, index);
             if (err < 0)
             {
                 throw new AcquirePropHandlingException(err, hObj, "OBJ_GetIDictEntry");
@@ -373,7 +373,7 @@ namespace ellevo.acquire
 
             // Negative indexes select limits rather than elements: -1 is the maximum, -2 the
             // minimum and -3 the step width.
-            var err = OBJ_GetI(this.hObj, &value, index);
+            var err = OBJ_GetI(this.hObj, out value, index);
             if (err < 0)
             {
                 throw new AcquirePropHandlingException(err, this.hObj, "OBJ_GetI");

@@ -293,7 +293,7 @@ namespace ellevo.acquire
         {
             long result;
             // Passing 0 for the name buffer requests only the value of the entry.
-            var err = OBJ_GetI64DictEntry(hObj, 0, 0, &result, index);
+            var err = OBJ_GetI64DictEntry(hObj, 0, 0, out result, index);
             if (err < 0)
             {
                 throw new AcquirePropHandlingException(err, hObj, "OBJ_GetI64DictEntry");
@@ -348,7 +348,7 @@ namespace ellevo.acquire
             long value;
 
             // Negative indexes read the limits: -1 is the maximum, -2 the minimum and -3 the step.
-            var err = OBJ_GetI64(this.hObj, &value, index);
+            var err = OBJ_GetI64(this.hObj, out value, index);
             if (err < 0)
             {
                 throw new AcquirePropHandlingException(err, this.hObj, "OBJ_GetI64");

@@ -57,7 +57,7 @@ namespace ellevo.acquire
             OutputProperties outProp = getOutputProperties(output);
             if (outProp != null && outProp.digitalSignal.isValid)
             {
-                outProp.mode.write(boInverted ? DeviceDigitalOutputMode.invertedPassThrough : DeviceDigitalOutputMode.passThrough);
+                outProp.mode.write(boInverted ? DeviceDigitalOutputMode.digitalSignalPassThroughInv : DeviceDigitalOutputMode.digitalSignalPassThrough);
                 dlg(outProp.digitalSignal);
                 return true;
             }

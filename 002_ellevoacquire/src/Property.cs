@@ -261,17 +261,17 @@ namespace ellevo.acquire
         {
             int bufferLength;
             // The first call passes no buffer and only asks for the needed length, which then
-            // sizes the buffer for the second call. Here any result other than DMR_NO_ERROR
+            // sizes the buffer for the second call. Here any result other than PROPHANDLING_NO_ERROR
             // throws, including positive codes that the < 0 checks elsewhere in this class let
             // through.
             PropHandlingError phe = OBJ_GetSFormattedEx( hObj, null, out bufferLength, format, index );
-            if( phe == PropHandlingError.DMR_NO_ERROR )
+            if( phe == PropHandlingError.PROPHANDLING_NO_ERROR )
             {
                 // The capacity comes from the length the native side just reported for this index
                 // and format.
                 StringBuilder buffer = new StringBuilder( bufferLength );
                 phe = OBJ_GetSFormattedEx( hObj, buffer, out bufferLength, format, index );
-                if( phe == PropHandlingError.DMR_NO_ERROR )
+                if( phe == PropHandlingError.PROPHANDLING_NO_ERROR )
                 {
                     return buffer.ToString();
                 }
@@ -318,11 +318,11 @@ namespace ellevo.acquire
             // Uses the same two-pass length query as readS. The range, delimiter and mode must be
             // identical in both calls, or the reported length may not fit the second result.
             PropHandlingError phe = OBJ_GetSArrayFormattedEx( hObj, null, out bufferLength, format, delimiter, startIndex, endIndex, mode );
-            if( phe == PropHandlingError.DMR_NO_ERROR )
+            if( phe == PropHandlingError.PROPHANDLING_NO_ERROR )
             {
                 StringBuilder buffer = new StringBuilder( bufferLength );
                 phe = OBJ_GetSArrayFormattedEx( hObj, buffer, out bufferLength, format, delimiter, startIndex, endIndex, mode );
-                if( phe == PropHandlingError.DMR_NO_ERROR )
+                if( phe == PropHandlingError.PROPHANDLING_NO_ERROR )
                 {
                     return buffer.ToString();
                 }

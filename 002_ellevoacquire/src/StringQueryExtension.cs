@@ -110,7 +110,7 @@ namespace ellevo.acquire
 		/// Handle -1 is treated as invalid and gives an empty string without a native call;
 		/// failures are not traced here.
 		/// </summary>
-		internal static string getObjectName(int hObj)
+		internal static string getObjectName(this int hObj)
 		{
 			StringBuilder buffer = new StringBuilder(128);
 			if (hObj == -1 || (int)OBJ_GetName(hObj, buffer, buffer.Capacity) < 0)
