@@ -182,7 +182,7 @@ namespace ellevo.acquire
             // the end of the list, never as a limit selector.
             if( end == END_OF_LIST )
             {
-                end = valCount;
+                end = valCount - 1;
             }
             if( end < start )
             {
