@@ -14,10 +14,15 @@ native:
 build: native
 	dotnet build welbeRo.slnx -nologo -v q
 
-# The runner's totals are summed into one closing line "N passed, N failed, N skipped".
+# Each test assembly runs in a process of its own (Mono does not survive a second assembly's
+# AppDomain next to the simulated devices); the runners' totals are summed into one closing line
+# "N passed, N failed, N skipped".
 test: build
-	MONO_IOMAP=all xvfb-run -a mono $(XUNIT) $(wildcard $(BIN)/*.Tests.dll) -noshadow -parallel none > $(BIN)/test.log 2>&1; \
-	rc=$$?; cat $(BIN)/test.log; \
+	@rm -f $(BIN)/test.log; rc=0; \
+	for t in $(wildcard $(BIN)/*.Tests.dll); do \
+	  MONO_IOMAP=all xvfb-run -a mono $(XUNIT) $$t -noshadow -parallel none > $(BIN)/test.one.log 2>&1 || rc=1; \
+	  cat $(BIN)/test.one.log; cat $(BIN)/test.one.log >> $(BIN)/test.log; \
+	done; \
 	awk -F'[:,] *' '/^ +[^ ]+ +Total:/ { t += $$2; e += $$4; f += $$6; s += $$8 } \
 	  END { printf "%d passed, %d failed, %d skipped\n", t - e - f - s, e + f, s }' $(BIN)/test.log; \
 	exit $$rc

@@ -2,12 +2,6 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using NeuroCheck.BaseTypes;
 using ellevo.acquire;
-using ellevo.acquire.acquisitionengine;
-using ellevo.acquire.device;
-using ellevo.acquire.device.frameGrabber;
-using ellevo.acquire.device.frameGrabber.genicam.@base;
-using ellevo.acquire.device.frameGrabber.genicam;
-using mv.com;
 using welbeRo.Acquire.NeuroCheck.Properties;
 
 // *****************************************************************
@@ -63,6 +57,7 @@ public enum TStatusText
     Info = 1,
     Warning = 2,
     Error = 3,
+    NotSet = -1
 }
 
 

@@ -131,15 +131,15 @@ namespace welbeRo.Acquire.NeuroCheck
         {
             switch (this.m_ImageBufferPixelFormat)
             {
-                case ImageBufferPixelFormat.ibpfRGB888Packed:
-                case ImageBufferPixelFormat.ibpfBGR888Packed:
-                case ImageBufferPixelFormat.ibpfRGBx888Packed:
-                case ImageBufferPixelFormat.ibpfRGBx888Planar:
+                case ImageBufferPixelFormat.RGB888Packed:
+                case ImageBufferPixelFormat.BGR888Packed:
+                case ImageBufferPixelFormat.RGBx888Packed:
+                case ImageBufferPixelFormat.RGBx888Planar:
                     return NcCameraDeviceColorTypeInfo.Color_RGB24;
-                case ImageBufferPixelFormat.ibpfMono8:
+                case ImageBufferPixelFormat.mono8:
                     return NcCameraDeviceColorTypeInfo.Gray;
                 // YUV422Packed is reported as planar colour.
-                case ImageBufferPixelFormat.ibpfYUV422Packed:
+                case ImageBufferPixelFormat.YUV422Packed:
                     return NcCameraDeviceColorTypeInfo.Color_Planar;
                 default:
                     throw new NotSupportedException("The pixel format \"" + m_ImageBufferPixelFormat.ToString() + "\" is not supported.");
@@ -189,7 +189,7 @@ namespace welbeRo.Acquire.NeuroCheck
             LastErrorMessage = string.Empty;
             // Only a request whose result is rrOK is copied; a missing or failed request logs and
             // returns false, so the host's buffer is left as it was.
-            if (tmpRequest != null && (tmpRequest.requestResult.read() == ellevo.acquire.RequestResult.rrOK))
+            if (tmpRequest != null && (tmpRequest.requestResult.read() == ellevo.acquire.RequestResult.OK))
             {
                 
                 WriteLog(TStatusText.NotSet,
@@ -206,7 +206,7 @@ namespace welbeRo.Acquire.NeuroCheck
                          "GetImageFrame() [" + m_mvDevice.product.readS() + "] Request [" + this.tmpRequestNr + "] empty.");
                 return false;
             }
-            if (tmpRequest.requestResult.read() != ellevo.acquire.RequestResult.rrOK) 
+            if (tmpRequest.requestResult.read() != ellevo.acquire.RequestResult.OK) 
             {
                 WriteLog(TStatusText.Warning, 
                          "GetImageFrame() [" + m_mvDevice.product.readS() + "] Request [" + tmpRequestNr + "] corrupted.");
@@ -286,9 +286,9 @@ namespace welbeRo.Acquire.NeuroCheck
             // GigE devices are switched to the GenICam interface layout before open, since the
             // layout is written here only while the device is still closed and only if the
             // property is writable.
-            if (device.isGigEDevice && device.interfaceLayout.read() != ellevo.acquire.DeviceInterfaceLayout.dilGenICam && device.interfaceLayout.isWritable) 
+            if (device.isGigEDevice && device.interfaceLayout.read() != ellevo.acquire.DeviceInterfaceLayout.GenICam && device.interfaceLayout.isWritable) 
             {
-                device.interfaceLayout.write(ellevo.acquire.DeviceInterfaceLayout.dilGenICam);
+                device.interfaceLayout.write(ellevo.acquire.DeviceInterfaceLayout.GenICam);
             }
             device.open();
 
@@ -298,28 +298,28 @@ namespace welbeRo.Acquire.NeuroCheck
                 // If the destination format is already one of the accepted ones (or the dictionary
                 // is empty), it is left unchanged; otherwise RGBx888Planar is tried first and
                 // Mono8 only as a fallback.
-                if (id.pixelFormat.read() != ImageDestinationPixelFormat.idpfRGB888Packed &&
-                    id.pixelFormat.read() != ImageDestinationPixelFormat.idpfMono8 &&
-                    id.pixelFormat.read() != ImageDestinationPixelFormat.idpfRGBx888Planar &&
-                    id.pixelFormat.read() != ImageDestinationPixelFormat.idpfRaw &&
+                if (id.pixelFormat.read() != ImageDestinationPixelFormat.RGB888Packed &&
+                    id.pixelFormat.read() != ImageDestinationPixelFormat.mono8 &&
+                    id.pixelFormat.read() != ImageDestinationPixelFormat.RGBx888Planar &&
+                    id.pixelFormat.read() != ImageDestinationPixelFormat.raw &&
                     id.pixelFormat.dictSize != 0)
                     {
                         for (int i = 0; i < id.pixelFormat.dictSize; ++i)
                         {                                                                                                   
                             if (id.pixelFormat.getTranslationDictString(i) == "RGBx888Planar" && id.pixelFormat.isWritable)
                             {
-                                id.pixelFormat.write(ellevo.acquire.ImageDestinationPixelFormat.idpfRGBx888Planar);                                
+                                id.pixelFormat.write(ellevo.acquire.ImageDestinationPixelFormat.RGBx888Planar);                                
                             }                            
                         }
                         // Mono8 is tried only when the planar colour format could not be set, so
                         // colour stays preferred whenever the device offers it.
-                        if(id.pixelFormat.read() != ImageDestinationPixelFormat.idpfRGBx888Planar)
+                        if(id.pixelFormat.read() != ImageDestinationPixelFormat.RGBx888Planar)
                         {
                             for (int i = 0; i < id.pixelFormat.dictSize; ++i)
                             { 
                                 if (id.pixelFormat.getTranslationDictString(i) == "mono8" && id.pixelFormat.isWritable)
                                 {
-                                    id.pixelFormat.write(ellevo.acquire.ImageDestinationPixelFormat.idpfMono8);
+                                    id.pixelFormat.write(ellevo.acquire.ImageDestinationPixelFormat.mono8);
                                 }                            
                             }
                         }
@@ -328,6 +328,7 @@ namespace welbeRo.Acquire.NeuroCheck
                 catch
                 {                
                     ellevo.acquire.Component component;
+                    m_propProviderBase = device.family.readS() == "mvBlueFOX" ? new Property.PropertyProviderBlueFOX(ref device) : new Property.PropertyProviderBase(ref device);
                     // Fallback when the typed ImageDestination access throws: the property is
                     // looked up by name and read as a 32- or 64-bit enum; any other type aborts
                     // initialisation.
@@ -396,7 +397,7 @@ namespace welbeRo.Acquire.NeuroCheck
                 m_BusType = NcCameraDeviceBusTypeInfo.GigaEthernet;                
                 // The IP address is read from the GevCurrentIPAddress setting; if that property
                 // does not exist on the device, the interface layout is reported instead.
-                ellevo.acquire.PropertyI ip = new ellevo.acquire.PropertyI(m_mvDevice, ellevo.acquire.DeviceListType.dltSetting, "GevCurrentIPAddress");                
+                ellevo.acquire.PropertyI ip = new ellevo.acquire.PropertyI(m_mvDevice, ellevo.acquire.DeviceListType.setting, "GevCurrentIPAddress");                
                 if (ip.isValid)
                 {
                     m_CommunicationIdentifier = ip.readS();                
@@ -429,12 +430,12 @@ namespace welbeRo.Acquire.NeuroCheck
             {
                 switch (req.imagePixelFormat.read())
                 {       
-                    case ellevo.acquire.ImageBufferPixelFormat.ibpfMono8:
+                    case ellevo.acquire.ImageBufferPixelFormat.mono8:
                         // Size is height × width × channel count, e.g. 640 × 480 × 1 = 307200
                         // bytes for Mono8.
                         imageSize = req.imageHeight.read() * req.imageWidth.read() * req.imageChannelCount.read();
                         return true;
-                    case ellevo.acquire.ImageBufferPixelFormat.ibpfRGBx888Planar:                                                
+                    case ellevo.acquire.ImageBufferPixelFormat.RGBx888Planar:                                                
                         imageSize = req.imageHeight.read() * req.imageWidth.read() * req.imageChannelCount.read();
                         return true;
                     default:

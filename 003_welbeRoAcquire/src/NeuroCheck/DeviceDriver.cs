@@ -103,11 +103,11 @@ namespace welbeRo.Acquire.NeuroCheck
           break;
 
         case NcDeviceDriverControlSelectionCodeInfo.cdsciLogoImageRGB32:
-          data = Properties.Resource.NeuroCheck_MV_Logo2;
+          data = Properties.Resources.NeuroCheck_MV_Logo2;
           break;
 
         case NcDeviceDriverControlSelectionCodeInfo.cdsciLogoImageMono32:
-          data = Properties.Resource.NeuroCheck_MV_Logo;
+          data = Properties.Resources.NeuroCheck_MV_Logo;
           break;
 
         case NcDeviceDriverControlSelectionCodeInfo.cdsciLogoImageMono8:
@@ -248,12 +248,9 @@ namespace welbeRo.Acquire.NeuroCheck
           break;
         }
         // Reset unless device isn't found
-        if (!tmpDevice.isOpen)
-          tmpDevice = null;
+        tmpDevice = null;
       }
 
-      // If the loop ends without a match, tmpDevice can still hold the last device when that
-      // device was open, so an open device may be returned for an alias that did not match.
       if (tmpDevice == null)
       {
         LastErrorCode = NcDeviceDriverError.errDeviceNotAvailable;
@@ -497,6 +494,7 @@ namespace welbeRo.Acquire.NeuroCheck
       LastErrorMessage = String.Empty;
 
       AssemblyName assemblyName = Assembly.GetExecutingAssembly().GetName();
+      System.Windows.Forms.MessageBox.Show(assemblyName.Name + " " + assemblyName.Version, "About " + assemblyName.Name);
     }
 
     #endregion // ShowDriverAboutDialog

@@ -2,19 +2,8 @@ using System.Windows;
 using System.Windows.Forms;
 using NeuroCheck.BaseTypes;
 using ellevo.acquire;
-using ellevo.acquire.basicIO;
-using ellevo.acquire.device.genicam.interfaces;
-using ellevo.acquire.device;
-using ellevo.acquire.device.frameGrabber;
-using ellevo.acquire.acquisitionengine;
-using ellevo.acquire.imageprocessing;
-using ellevo.acquire.imageprocessing.destinations;
-using ellevo.acquire.device.frameGrabber.genicam.@base;
-using ellevo.acquire.device.frameGrabber.genicam;
-using mv.display;
 using welbeRo.Acquire.NeuroCheck.Property;
 using welbeRo.Acquire.NeuroCheck.Properties;
-using mv.com;
 
 namespace welbeRo.Acquire.NeuroCheck
 {

@@ -9,7 +9,7 @@ namespace welbeRo.Acquire.LanteRa.Property
 		/// <summary>
 		/// Matches the initially checked user button; the caller reads it after the dialog closes.
 		/// </summary>
-		public Scope SettingsScope = Scope.PROPERTY_SCOPE_USER;
+		public Scope SettingsScope = Scope.user;
 
 		private System.Windows.Forms.RadioButton rbUserSpace;
 		private System.Windows.Forms.RadioButton rbSystemSpace;
@@ -50,11 +50,11 @@ namespace welbeRo.Acquire.LanteRa.Property
 			// If neither button is checked, the previous scope stays.
 			if (rbUserSpace.Checked == true)
 			{
-				SettingsScope = Scope.PROPERTY_SCOPE_USER;
+				SettingsScope = Scope.user;
 			}
 			else if (rbSystemSpace.Checked == true)
 			{
-				SettingsScope = Scope.PROPERTY_SCOPE_SYSTEM;
+				SettingsScope = Scope.global;
 			}
 		}
 
@@ -65,11 +65,11 @@ namespace welbeRo.Acquire.LanteRa.Property
 			// was checked; that keeps SettingsScope current without a handler on rbSystemSpace.
 			if (rbUserSpace.Checked == true)
 			{
-				SettingsScope = Scope.PROPERTY_SCOPE_USER;
+				SettingsScope = Scope.user;
 			}
 			else
 			{
-				SettingsScope = Scope.PROPERTY_SCOPE_SYSTEM;
+				SettingsScope = Scope.global;
 			}
 		}
 	}

@@ -2,9 +2,6 @@ using System;
 using System.Windows.Forms;
 using NeuroCheck.BaseTypes;
 using ellevo.acquire;
-using ellevo.acquire.acquisitionengine;
-using ellevo.acquire.device;
-using mv.com;
 
 using welbeRo.Acquire.NeuroCheck.Properties;
 
@@ -20,7 +17,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
         /// <summary>
         /// Starts as USER_SPACE to match rbUserSpace being checked by default.
         /// </summary>
-        public Scope SettingsScope = Scope.USER_SPACE;
+        public Scope SettingsScope = Scope.user;
         //--------------------- constructors - destructors ----------------
         public FLoadDeviceSettings()
         {
@@ -72,9 +69,9 @@ namespace welbeRo.Acquire.NeuroCheck.Property
         private void rbUserSpace_CheckedChanged(object sender, EventArgs e)
         {
             if (this.rbUserSpace.Checked == true)
-                SettingsScope = Scope.USER_SPACE;
+                SettingsScope = Scope.user;
             else
-                SettingsScope = Scope.SYSTEM;
+                SettingsScope = Scope.global;
         }
 
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using ellevo.acquire;
+using mv = ellevo;
 
 namespace welbeRo.Acquire.NeuroCheck.Property
 {
@@ -40,11 +41,11 @@ namespace welbeRo.Acquire.NeuroCheck.Property
       // call, so nothing is cached between calls.
       switch (propList)
       {
-        case PSMvDevicePropertyList.Setting: return new ComponentList(m_device, DeviceListType.dltSetting);
-        case PSMvDevicePropertyList.Info: return new ComponentList(m_device, DeviceListType.dltInfo);
-        case PSMvDevicePropertyList.Requests: return new ComponentList(m_device, DeviceListType.dltRequest);
-        case PSMvDevicePropertyList.Statistics: return new ComponentList(m_device, DeviceListType.dltStatistic);
-        case PSMvDevicePropertyList.SystemSettings: return new ComponentList(m_device, DeviceListType.dltSystemSettings);
+        case PSMvDevicePropertyList.Setting: return new ComponentList(m_device, DeviceListType.setting);
+        case PSMvDevicePropertyList.Info: return new ComponentList(m_device, DeviceListType.info);
+        case PSMvDevicePropertyList.Requests: return new ComponentList(m_device, DeviceListType.request);
+        case PSMvDevicePropertyList.Statistics: return new ComponentList(m_device, DeviceListType.statistics);
+        case PSMvDevicePropertyList.SystemSettings: return new ComponentList(m_device, DeviceListType.systemSettings);
       }
       // Any PSMvDevicePropertyList value without a case here yields null, so callers must check
       // for it.

@@ -7,6 +7,8 @@ using ellevo.acquire;
 
 namespace welbeRo.Acquire.NeuroCheck.Property
 {
+    using Device = ellevo.acquire.Device;
+
     /// <summary>
     /// Two-column property grid. Labels sit in flpPropLabels and editors in flpPropControl, and
     /// each row in one column is paired with a row in the other. Both columns live in scGrid, whose
@@ -391,7 +393,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                 {
                     switch (m_component.type)
                     {
-                        case (ComponentType.cRemoteProperty):
+                        case (ComponentType.propInt):
                             #region ctProp
                             {
                                 PropertyI cp = (PropertyI)m_component;
@@ -543,7 +545,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                 break;
                             }
                         #endregion ctProp
-                        case (ComponentType.cRemotePropertyI64):
+                        case (ComponentType.propInt64):
                             #region ctPropInt64
                             {
                                 PropertyI64 cp = (PropertyI64)m_component;
@@ -613,7 +615,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                 break;
                             }
                         #endregion ctPropInt64
-                        case (ComponentType.cRemotePropertyF):
+                        case (ComponentType.propFloat):
                             #region ctPropFloat
                             {
                                 PropertyF cp = (PropertyF)m_component;
@@ -704,7 +706,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                 break;
                             }
                         #endregion ctPropFloat
-                        case (ComponentType.cRemotePropertyS):
+                        case (ComponentType.propString):
                             #region ctPropString
                             {
                                 PropertyS cp = (PropertyS)m_component;
@@ -730,7 +732,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                 break;
                             }
                         #endregion ctPropString
-                        case (ComponentType.cPropertyPtr):
+                        case (ComponentType.propPtr):
                             #region ctPropPtr
                             {
                                 PropertyPtr cp = (PropertyPtr)m_component;
@@ -756,7 +758,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                 break;
                             }
                         #endregion ctPropPtr
-                        case (ComponentType.cMethod):
+                        case (ComponentType.meth):
                             #region ctMethod
                             {
                                 Method cp = (Method)m_component;
@@ -844,7 +846,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                             if (ct.GetType() == typeof(NumericUpDown))
                                 switch (m_component.type)
                                 {
-                                    case (ComponentType.cRemoteProperty):
+                                    case (ComponentType.propInt):
                                         #region ctProp
                                         {
                                             PropertyI p = (PropertyI)m_component;
@@ -856,7 +858,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                             break;
                                         }
                                     #endregion ctProp
-                                    case (ComponentType.cRemotePropertyI64):
+                                    case (ComponentType.propInt64):
                                         #region ctPropInt64
                                         {
                                             PropertyI64 p = (PropertyI64)m_component;
@@ -868,7 +870,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                             break;
                                         }
                                     #endregion ctPropInt64
-                                    case (ComponentType.cRemotePropertyF):
+                                    case (ComponentType.propFloat):
                                         #region ctPropFloat
                                         {
                                             PropertyF cp = (PropertyF)m_component;
@@ -890,7 +892,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                             if (ct.GetType() == typeof(TextBox))
                                 switch (m_component.type)
                                 {
-                                    case (ComponentType.cPropertyPtr):
+                                    case (ComponentType.propPtr):
                                         #region ctPropPtr
                                         {
                                             PropertyPtr p = (PropertyPtr)m_component;
@@ -901,7 +903,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                             break;
                                         }
                                     #endregion ctPropPtr
-                                    case (ComponentType.cRemotePropertyS):
+                                    case (ComponentType.propString):
                                         #region ctPropString
                                         {
                                             PropertyS p = (PropertyS)m_component;
@@ -949,7 +951,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                             if (ct.GetType() == typeof(NumericUpDown))
                                 switch (m_component.type)
                                 {
-                                    case (ComponentType.cRemoteProperty):
+                                    case (ComponentType.propInt):
                                         #region ctProp
                                         {
                                             PropertyI p = (PropertyI)m_component;
@@ -961,7 +963,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                             break;
                                         }
                                     #endregion ctProp
-                                    case (ComponentType.cRemotePropertyI64):
+                                    case (ComponentType.propInt64):
                                         #region ctPropInt64
                                         {
                                             PropertyI64 p = (PropertyI64)m_component;
@@ -973,7 +975,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                             break;
                                         }
                                     #endregion ctPropInt64
-                                    case (ComponentType.cRemotePropertyF):
+                                    case (ComponentType.propFloat):
                                         #region ctPropFloat
                                         {
                                             PropertyF cp = (PropertyF)m_component;
@@ -991,7 +993,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                             if (ct.GetType() == typeof(TextBox))
                                 switch (m_component.type)
                                 {
-                                    case (ComponentType.cPropertyPtr):
+                                    case (ComponentType.propPtr):
                                         #region ctPropPtr
                                         {
                                             PropertyPtr p = (PropertyPtr)m_component;
@@ -1002,7 +1004,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                             break;
                                         }
                                     #endregion ctPropPtr
-                                    case (ComponentType.cRemotePropertyS):
+                                    case (ComponentType.propString):
                                         #region ctPropString
                                         {
                                             PropertyS p = (PropertyS)m_component;
@@ -1132,7 +1134,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                 if ((m_component != null) && (_isUpdating == false))
                     switch (m_component.type)
                     {
-                        case (ComponentType.cRemoteProperty):
+                        case (ComponentType.propInt):
                             #region ctProp
                             {
                                 PropertyI cp = (PropertyI)m_component;
@@ -1153,7 +1155,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                 break;
                             }
                         #endregion ctProp
-                        case (ComponentType.cRemotePropertyI64):
+                        case (ComponentType.propInt64):
                             #region ctPropInt64
                             {
                                 PropertyI64 cp = (PropertyI64)m_component;
@@ -1172,7 +1174,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                 break;
                             }
                         #endregion ctPropInt64
-                        case (ComponentType.cRemotePropertyF):
+                        case (ComponentType.propFloat):
                             #region ctPropFloat
                             {
                                 PropertyF cp = (PropertyF)m_component;
@@ -1202,7 +1204,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                 if ((m_component != null) && (_isUpdating == false))
                     switch (m_component.type)
                     {
-                        case (ComponentType.cRemotePropertyS):
+                        case (ComponentType.propString):
                             #region ctPropString
                             {
                                 PropertyS cp = (PropertyS)m_component;
@@ -1224,7 +1226,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                 break;
                             }
                         #endregion ctPropString
-                        case (ComponentType.cPropertyPtr):
+                        case (ComponentType.propPtr):
                             #region ctPropPtr
                             {
                                 PropertyPtr cp = (PropertyPtr)m_component;
@@ -1263,7 +1265,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                     {
                         switch (m_component.type)
                         {
-                            case (ComponentType.cRemoteProperty):
+                            case (ComponentType.propInt):
                                 #region ctProp
                                 {
                                     PropertyI cp = (PropertyI)m_component;
@@ -1301,7 +1303,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                     break;
                                 }
                             #endregion ctProp
-                            case (ComponentType.cRemotePropertyI64):
+                            case (ComponentType.propInt64):
                                 #region ctPropInt64
                                 {
                                     PropertyI64 cp = (PropertyI64)m_component;
@@ -1331,7 +1333,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                     break;
                                 }
                             #endregion ctPropInt64
-                            case (ComponentType.cRemotePropertyF):
+                            case (ComponentType.propFloat):
                                 #region ctPropFloat
                                 {
                                     PropertyF cp = (PropertyF)m_component;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using ellevo.acquire;
+using mv = ellevo;
 
 namespace welbeRo.Acquire.NeuroCheck.Property
 {
@@ -52,9 +53,9 @@ namespace welbeRo.Acquire.NeuroCheck.Property
       AllProperties = new ComponentCollection();
       // The order setting, info, statistic decides which component is kept when a name and parent
       // name repeat across lists, because the first one collected wins.
-      PopulatePropertyMap(new mv.acquire.ComponentList(pDevice, DeviceListType.dltSetting), DeviceListType.dltSetting);
-      PopulatePropertyMap(new mv.acquire.ComponentList(pDevice, DeviceListType.dltInfo), DeviceListType.dltInfo);
-      PopulatePropertyMap(new mv.acquire.ComponentList(pDevice, DeviceListType.dltStatistic), DeviceListType.dltStatistic);
+      PopulatePropertyMap(new mv.acquire.ComponentList(pDevice, DeviceListType.setting), DeviceListType.setting);
+      PopulatePropertyMap(new mv.acquire.ComponentList(pDevice, DeviceListType.info), DeviceListType.info);
+      PopulatePropertyMap(new mv.acquire.ComponentList(pDevice, DeviceListType.statistics), DeviceListType.statistics);
 
       Parents.Clear();
       int j;

@@ -1,4 +1,5 @@
 using System;
+using mv = ellevo;
 
 namespace welbeRo.Acquire.NeuroCheck.Property
 {
