@@ -43,6 +43,7 @@ namespace welbeRo.Acquire.LanteRa.Property
 			// finally the radio buttons need to be added to the panel
 			this.panRadio.Controls.Add(rbUserSpace);
 			this.panRadio.Controls.Add(rbSystemSpace);
+			this.bOK.Click += new System.EventHandler(bOK_Click);
 		}
 
 		private void bOK_Click(System.Object sender, System.EventArgs e)

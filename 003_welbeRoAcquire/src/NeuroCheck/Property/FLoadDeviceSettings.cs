@@ -50,6 +50,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
             this.rbSystemSpace.Location = new System.Drawing.Point(4, 18);
             this.panRadio.Controls.Add(this.rbUserSpace);
             this.panRadio.Controls.Add(this.rbSystemSpace);
+            this.bOK.Click += new EventHandler(bOK_Click);
         }
 
 
