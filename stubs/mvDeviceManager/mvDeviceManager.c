@@ -1843,7 +1843,7 @@ static int upgrade(int hDev, const char *file)
 	DEVH(hDev);
 	struct stat st;
 	if (!file || stat(file, &st)) return DMR_FILE_NOT_FOUND;
-	return st.st_size ? 0 : DMR_INVALID_LICENCE;
+	return DMR_INVALID_LICENCE; /* no licence is ever accepted: feature upgrades stay locked */
 }
 API int DMR_UpgradeDeviceFeatures(int hDev, const char *file, int a, int b) { (void)a; (void)b; LOCKED(upgrade(hDev, file)); }
 
