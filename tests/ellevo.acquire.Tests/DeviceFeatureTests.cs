@@ -42,7 +42,7 @@ public class DeviceFeatureTests
 		{
 			Assert.Equal(2, ((CameraSettingsBlueFOX)device.getCameraSettings()).hdrControl.kneePoints.Count);
 			Assert.Contains("640x480 bayer", new InfoBlueFOX(device).ToString());
-			Assert.True(device.getImageDestination().pixelFormat.listOfValidValues.Contains(ImageDestinationPixelFormat.RGBx888Planar));
+			Assert.Contains(ImageDestinationPixelFormat.RGBx888Planar, device.getImageDestination().pixelFormat.listOfValidValues);
 		});
 		With("GX000002", device =>
 		{
@@ -50,7 +50,7 @@ public class DeviceFeatureTests
 			trigger.triggerMode.write(TriggerControlMode.on);
 			Assert.Equal(0, trigger.triggerSoftware());
 			Assert.Equal(AcquisitionMode.continuous, (AcquisitionMode)((SystemBlueCOUGAR)device.getSystemSettings()).acquisitionMode);
-			Assert.False(device.getImageDestination().pixelFormat.listOfValidValues.Contains(ImageDestinationPixelFormat.RGBx888Planar));
+			Assert.DoesNotContain(ImageDestinationPixelFormat.RGBx888Planar, device.getImageDestination().pixelFormat.listOfValidValues);
 		});
 		With("VD000003", device => Assert.Equal(40, ((CameraSettingsVirtualDevice)device.getCameraSettings()).barCount));
 		With("HY000004", device =>
