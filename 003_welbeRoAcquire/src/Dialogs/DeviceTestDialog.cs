@@ -101,7 +101,7 @@ namespace welbeRo.acquire.NcDialog
 		private TTestState RunStep(TTestStep step)
 		{
 			ImageDestinationPixelFormat destFormat = (step == TTestStep.Mono08) ? ImageDestinationPixelFormat.mono8 : ImageDestinationPixelFormat.RGBx888Planar;
-			ImageBufferPixelFormat bufFormat = (step == TTestStep.Mono08) ? ImageBufferPixelFormat.mono8 : ImageBufferPixelFormat.RGBx888Planar;
+			ImageBufferPixelFormat bufFormat = destFormat.asImageBufferPixelFormat();
 			if (m_device == null)
 			{
 				Log(step, "no device.");
