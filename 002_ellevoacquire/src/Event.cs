@@ -26,25 +26,15 @@ namespace ellevo.acquire
 
 
         /// <summary>
-        /// Null until data is first read. After that, the same snapshot is returned and the driver
-        /// is not queried again.
-        /// </summary>
-        private EventData? _eventData;
-
-        /// <summary>
         /// Gets the last event data associated with this event.
         /// </summary>
         /// <exception cref="AcquireDevMgrException"/>
         /// <exception cref="InvalidOperationException"/>
         public EventData data { get
         {
-            if (!_eventData.HasValue)
-            {
-                // Converting type reads the current event type from the device before fetching the
-                // data.
-                _eventData = new EventData(hDrv, type);
-            }
-            return _eventData.Value;
+            // Converting type reads the current event type from the device before fetching the
+            // data.
+            return new EventData(hDrv, type);
         }}
 
 

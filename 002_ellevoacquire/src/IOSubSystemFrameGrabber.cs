@@ -3,7 +3,7 @@ namespace ellevo.acquire
     /// <summary>
     /// Simple I/O subsystem - FrameGrabber.
     /// </summary>
-    internal class IOSubSystemFrameGrabber : IOSubSystemCommon
+    public class IOSubSystemFrameGrabber : IOSubSystemCommon
     {
         /// <summary>
         /// Defines the output mode of the frame grabbers.

@@ -126,7 +126,7 @@ namespace ellevo.acquire
 		internal ImageDestination(Device device, string settingName) : base(device, settingName, "ImageDestination")
 		{
 			pixelFormat = new EnumPropertyI<ImageDestinationPixelFormat>(hObj, "PixelFormat");
-			// scalerInterpolationMode is never assigned in this constructor, so it stays null.
+			scalerInterpolationMode = new EnumPropertyI<ScalerInterpolationMode>(hObj, "ScalerInterpolationMode");
 			scalerMode = new EnumPropertyI<ScalerMode>(hObj, "ScalerMode");
 			imageWidth = new PropertyI(hObj, "ImageWidth");
 			imageHeight = new PropertyI(hObj, "ImageHeight");

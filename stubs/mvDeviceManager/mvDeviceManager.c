@@ -52,7 +52,7 @@ typedef struct { int n; DictEntry *e; } Dict;
 typedef struct Dev Dev;
 typedef struct Node Node;
 struct Node {
-	int h, nkid, cnt, nval, maxval, ndef, lim, owndict, chg, chgattr, isdef, hook, detached, noup;
+	int h, nkid, cnt, nval, maxval, ndef, lim, owndict, chg, chgattr, isdef, hook, detached, noup, indrv;
 	unsigned type, flags;
 	char *name, *doc, *fmt, *cd;
 	Node *parent, **kid;
@@ -71,11 +71,12 @@ static pthread_mutex_t mtx = PTHREAD_MUTEX_INITIALIZER;
 static pthread_cond_t cnd;
 
 static char *xstrdup(const char *s) { return s ? strdup(s) : NULL; }
+static int closed(Dev *d);
 static Node *N(int h)
 {
 	int id = h >> 16;
 	if (h <= 0 || id <= 0 || id >= MAXOBJ || !tab[id] || tab[id]->h != h) return NULL;
-	return tab[id];
+	return tab[id]->indrv && closed(tab[id]->dev) ? NULL : tab[id]; /* the driver tree of a closed device is refused */
 }
 static Node *mk(Node *parent, unsigned type, const char *name)
 {
@@ -90,7 +91,7 @@ static Node *mk(Node *parent, unsigned type, const char *name)
 		idx = parent->nkid;
 		parent->kid = realloc(parent->kid, (parent->nkid + 1) * sizeof(Node *));
 		parent->kid[parent->nkid++] = n; parent->cnt++; parent->chg++;
-		n->parent = parent; n->dev = parent->dev;
+		n->parent = parent; n->dev = parent->dev; n->indrv = parent->indrv;
 	}
 	n->h = (id << 16) | idx;
 	tab[id] = n;
@@ -285,7 +286,7 @@ typedef struct {
 	ImageBufferC ib; ChannelC ch[4]; RequestInfoC info;
 } Req;
 struct Dev {
-	Node *list, *drv;
+	Node *list, *drv, *kept; /* kept: the driver tree while the device is closed */
 	char fam[64], ser[64], prod[64];
 	int code, colour, present, nreq, *queue, nq;
 	Req *req;
@@ -333,6 +334,7 @@ static Dev *devof(int h, int wantOpen)
 	}
 	return NULL;
 }
+static int closed(Dev *d) { return d && !d->drv; }
 static Node *drvlist(Dev *d, const char *name) { return kidn(d->drv, name); }
 
 static int famok(Dev *d, int fam)
@@ -1342,7 +1344,14 @@ static int closeall(void)
 {
 	if (!root) return DMR_NOT_INITIALIZED;
 	if (--refcnt > 0) return 0;
-	for (int i = 0; i < ndev; i++) { closedev(devs[i]); free(devs[i]); }
+	for (int i = 0; i < ndev; i++) {
+		Dev *d = devs[i];
+		closedev(d);
+		for (int k = 0; k < d->nreq; k++) free(d->req[k].buf);
+		free(d->req); free(d->queue);
+		if (d->kept) delnode(d->kept);
+		free(d);
+	}
 	ndev = 0;
 	delnode(root); root = NULL;
 	return 0;
@@ -1380,12 +1389,15 @@ static int opendev(int hDev, int *hDrv)
 	if (!d || d->list->h != hDev) return DEV_HANDLE_INVALID;
 	if (!d->drv) {
 		if (!d->present) return DMR_DEV_CANNOT_OPEN;
-		d->drv = mk(NULL, CT_LIST, "Driver");
-		d->drv->dev = d; d->drv->parent = d->list; d->drv->detached = 1;
-		instblock("driver", d->drv, d);
-		refreshdicts(d);
 		d->t0 = now(); d->frame = 0; d->tfirst = 0; d->evpend = 0;
-		setreqcount(d, (int)gI(d->drv, "System/RequestCount"));
+		if (d->kept) { d->drv = d->kept; d->kept = NULL; } /* reopened: same handles, same values */
+		else {
+			d->drv = mk(NULL, CT_LIST, "Driver");
+			d->drv->dev = d; d->drv->parent = d->list; d->drv->detached = 1; d->drv->indrv = 1;
+			instblock("driver", d->drv, d);
+			refreshdicts(d);
+			setreqcount(d, (int)gI(d->drv, "System/RequestCount"));
+		}
 		Node *lay = kidn(d->list, "InterfaceLayout");
 		if (lay) { lay->flags &= ~F_W; lay->chgattr++; lay->chg++; }
 	}
@@ -1396,11 +1408,9 @@ API int DMR_OpenDevice(int hDev, int *hDrv) { LOCKED(opendev(hDev, hDrv)); }
 static void closedev(Dev *d)
 {
 	if (!d->drv) return;
-	for (int i = 0; i < d->nreq; i++) free(d->req[i].buf);
-	free(d->req); free(d->queue);
-	d->req = NULL; d->queue = NULL; d->nreq = d->nq = 0;
-	d->drv->detached = 1; d->drv->parent = NULL;
-	delnode(d->drv); d->drv = NULL;
+	for (int i = 0; i < d->nreq; i++) { dequeue(d, i); sI(d->req[i].n, "State", RS_IDLE); }
+	memmanager(d);
+	d->kept = d->drv; d->drv = NULL;
 	Node *lay = kidn(d->list, "InterfaceLayout");
 	if (lay) { lay->flags |= F_W; lay->chgattr++; lay->chg++; }
 	pthread_cond_broadcast(&cnd);

@@ -20,18 +20,21 @@ public class AcquisitionTests
 		Device device = DeviceManagerTests.Open("BF000001");
 		try
 		{
+			// A device keeps its values and counters across a close, so this test starts from its own.
 			device.getImageDestination().pixelFormat.write(ImageDestinationPixelFormat.RGBx888Planar);
+			new Statistics(device).reset();
+			int width = device.getCameraSettings().aoiWidth.read();
 			FunctionInterface fi = device.getFunctionInterface();
 			Request request;
 			fi.imageRequestSingle();
 			fi.imageRequestWaitFor(1000, out request);
 			Assert.True(request.isOK);
 			Assert.Equal(ImageBufferPixelFormat.RGBx888Planar, request.imagePixelFormat.read());
-			Assert.Equal(new[] { 640, 480, 3, 3 }, new[] { request.imageWidth.read(), request.imageHeight.read(), request.imageBytesPerPixel.read(), request.imageChannelCount.read() });
+			Assert.Equal(new[] { width, 480, 3, 3 }, new[] { request.imageWidth.read(), request.imageHeight.read(), request.imageBytesPerPixel.read(), request.imageChannelCount.read() });
 
 			ImageBuffer buffer = new ImageBuffer(device, request.requestNr);
 			Assert.Equal(request.imageData.read(), buffer.data);
-			Assert.Equal(640 * 480 * 3, buffer.size);
+			Assert.Equal(width * 480 * 3, buffer.size);
 			Assert.Equal(new RequestInfo(device, request.requestNr).frameNr, request.infoFrameNr.read());
 			Assert.Equal(RequestState.ready, new RequestResultAndState(device, request.requestNr).state);
 			byte[] first = Bytes(buffer.data, 64);

@@ -43,6 +43,8 @@ public class DeviceFeatureTests
 			Assert.Equal(2, ((CameraSettingsBlueFOX)device.getCameraSettings()).hdrControl.kneePoints.Count);
 			Assert.Contains("640x480 bayer", new InfoBlueFOX(device).ToString());
 			Assert.Contains(ImageDestinationPixelFormat.RGBx888Planar, device.getImageDestination().pixelFormat.listOfValidValues);
+			device.getImageDestination().scalerInterpolationMode.write(ScalerInterpolationMode.cubic);
+			Assert.Equal(ScalerInterpolationMode.cubic, device.getImageDestination().scalerInterpolationMode.read());
 		});
 		With("GX000002", device =>
 		{
@@ -79,7 +81,9 @@ public class DeviceFeatureTests
 			Assert.True(io.input(1).get);
 			Assert.False(io.output(0).flip());
 			Assert.Equal(0x3u, io.readInputRegister());
-			var hd = (SyncOutput)io.GetType().GetMethod("HDOutput").Invoke(io, new object[] { 0 });
+			var grabber = (IOSubSystemFrameGrabber)io;
+			Assert.Equal(1, grabber.VDOutputCount);
+			SyncOutput hd = grabber.HDOutput(grabber.HDOutputCount - 1);
 			hd.frequency_Hz.write(10000);
 			Assert.Equal("HD-0", hd.description);
 			Assert.Equal(10000, hd.frequency_Hz.read());
@@ -138,12 +142,17 @@ public class DeviceFeatureTests
 			var events = new EventSubSystem(device);
 			Event frameStart = events.getEventByType(DeviceEventType.frameStart);
 			frameStart.mode.write(DeviceEventMode.notify);
+			uint before = frameStart.data.count;
 			device.getFunctionInterface().imageRequestSingle();
 			EventWaitResults result = events.waitFor(1000, DeviceEventType.frameStart | DeviceEventType.PnPRemoval);
 			Assert.Equal(DevMgrError.DMR_NO_ERROR, result.errorCode);
 			Assert.Equal(DeviceEventType.frameStart, result.resultMask);
-			Assert.Equal(1u, frameStart.data.count);
+			Assert.Equal(before + 1, frameStart.data.count);
 			Assert.Equal(DevMgrError.DMR_TIMEOUT, events.waitFor(10, DeviceEventType.frameStart).errorCode);
+			// The same Event follows a later event.
+			device.getFunctionInterface().imageRequestSingle();
+			Assert.Equal(DevMgrError.DMR_NO_ERROR, events.waitFor(1000, DeviceEventType.frameStart).errorCode);
+			Assert.Equal(before + 2, frameStart.data.count);
 		});
 	}
 
@@ -183,6 +192,7 @@ public class DeviceFeatureTests
 			line.aoiWidth.write(100);
 			Assert.Equal(DevMgrError.DMR_NO_ERROR, line.importDescription());
 			Assert.Equal(320, line.aoiWidth.read());
+			grabber.getCameraDescription("Standard_CCIR");
 		});
 		Environment.SetEnvironmentVariable("MVDM_SETTINGS_DIR", null);
 		Directory.Delete(dir, true);

@@ -102,6 +102,9 @@ namespace welbeRo.Acquire.Tests
       object data = "not a log";
       Assert.False(driver.ControlDriver(NcDeviceDriverControlSelectionCodeInfo.cdsciLogMessage, ref data));
       AssertError(NcDeviceDriverError.errNoProvider);
+      data = null;
+      Assert.False(driver.ControlDriver(NcDeviceDriverControlSelectionCodeInfo.cdsciLogMessage, ref data));
+      AssertError(NcDeviceDriverError.errNoProvider);
     }
 
     [Fact]
@@ -147,6 +150,7 @@ namespace welbeRo.Acquire.Tests
           Assert.Equal(mv.DeviceInterfaceLayout.GenICam, device.interfaceLayout.read());
         Control(id, Code.cdscReset);
         Assert.True(device.isOpen);
+        Control(id, Code.cdscImageFrameAcquire);
       });
       Assert.False(device.isOpen);
     }
@@ -266,6 +270,28 @@ namespace welbeRo.Acquire.Tests
       bool cancelled;
       Assert.False(driver.ShowDevicePropertyDialog(unknown, 0, out cancelled));
       Assert.True(cancelled);
+    }
+
+    [Fact]
+    public void ClosedDeviceIdIsNotServed()
+    {
+      int closedId = 0;
+      WithOpenDevice("mvVirtualDevice", id => closedId = id);
+      Assert.False(driver.ShowDeviceTestDialog(closedId, 0));
+      AssertError(NcDeviceDriverError.errDeviceNotOpen);
+      bool cancelled;
+      Assert.False(driver.ShowDevicePropertyDialog(closedId, 0, out cancelled));
+    }
+
+    [Fact]
+    public void DisposeClosesTheOpenDevices()
+    {
+      int id;
+      Assert.True(driver.OpenDevice(Simulated("mvVirtualDevice").serial.readS(), out id), LastError());
+      Control(id, Code.cdscOpen);
+      Assert.True(Simulated("mvVirtualDevice").isOpen);
+      driver.Dispose();
+      Assert.False(Simulated("mvVirtualDevice").isOpen);
     }
 
     [Fact]

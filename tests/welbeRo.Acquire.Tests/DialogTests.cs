@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -100,6 +101,20 @@ namespace welbeRo.Acquire.Tests
 				Assert.False(Editor<TextBox>(f, "Control_Info/DriverVersion").Enabled);
 				f.Close();
 			}
+		}
+
+		[Fact]
+		public void ClosingThePropertyDialogStopsEveryRowTimer()
+		{
+			FDevicePropertyGrid f = ShowGrid(Open(Colour));
+			List<Row> rows = new List<Row>();
+			Action<Control> collect = null;
+			collect = c => { foreach (Control k in c.Controls) { if (k is Row) rows.Add((Row)k); collect(k); } };
+			collect(f);
+			FieldInfo timer = typeof(Row).GetField("m_updatePropertiesTimer", BindingFlags.NonPublic | BindingFlags.Instance);
+			Assert.All(rows, r => Assert.True(((Timer)timer.GetValue(r)).Enabled));
+			f.Close();
+			Assert.All(rows, r => Assert.Null(timer.GetValue(r)));
 		}
 
 		[Fact]

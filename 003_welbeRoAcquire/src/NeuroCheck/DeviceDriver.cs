@@ -121,8 +121,7 @@ namespace welbeRo.Acquire.NeuroCheck
           if (this.m_eventLogAccess == null)
           {
             LastErrorCode = NcDeviceDriverError.errNoProvider;
-            // If data is null, data.GetType() throws inside this error path.
-            LastErrorMessage = String.Format("Event log access is of type {0} where {1} is exspected.", data.GetType().Name, typeof(INcDeviceEventLogAccess).Name);
+            LastErrorMessage = String.Format("Event log access is of type {0} where {1} is exspected.", data == null ? "null" : data.GetType().Name, typeof(INcDeviceEventLogAccess).Name);
           }
           break;
 
@@ -291,9 +290,8 @@ namespace welbeRo.Acquire.NeuroCheck
       }
       if (m_device != null)
       {
-        // The closed device stays in m_colOpenDevices, so its id still resolves afterwards; an
-        // unknown id still returns true.
         m_device.Close();
+        m_colOpenDevices.Remove(m_device);
       }
       return (m_LastErrorCode == NcDeviceDriverError.errOK);
 
@@ -519,8 +517,8 @@ namespace welbeRo.Acquire.NeuroCheck
 
       foreach (Device m_dev in this.m_colOpenDevices)
       {
+        m_dev.Close();
       }
-      // Only the list is cleared; the devices in it are not closed here.
       m_colOpenDevices.Clear();
     }
 

@@ -1051,7 +1051,10 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                 if (m_component != null)
                     m_component = null;
 
-                foreach (Control c in Controls)
+                // Disposing a row removes it from Controls, so the rows are gone over from a copy.
+                Control[] rows = new Control[Controls.Count];
+                Controls.CopyTo(rows, 0);
+                foreach (Control c in rows)
                 {
                     if (c.GetType() == typeof(PropertyGridControlItem))
                     {
@@ -1502,7 +1505,9 @@ namespace welbeRo.Acquire.NeuroCheck.Property
         /// </summary>
         public bool Close()
         {
-            foreach (Control gridCtrl in flpPropControl.Controls)
+            Control[] rows = new Control[flpPropControl.Controls.Count];
+            flpPropControl.Controls.CopyTo(rows, 0);
+            foreach (Control gridCtrl in rows)
             {
                 if (gridCtrl.GetType() == typeof(PropertyGridControlItem))
                 {
