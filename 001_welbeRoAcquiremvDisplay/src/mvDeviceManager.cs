@@ -471,7 +471,7 @@ namespace welbeRo.Acquire.mvDisplay
         public static extern TDMR_ERROR OBJ_GetDictSize(int hProp, ref int dictSize);
 
         [DllImport("mvDeviceManager", EntryPoint = "OBJ_GetFormatString", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
-        public static extern TDMR_ERROR OBJ_GetFormatString(int hProp, [MarshalAs(UnmanagedType.VBByRefStr)] ref string pBuf, [MarshalAs(UnmanagedType.VBByRefStr)] ref string bufSize);
+        public static extern TDMR_ERROR OBJ_GetFormatString(int hProp, [MarshalAs(UnmanagedType.VBByRefStr)] ref string pBuf, int bufSize);
 
         [DllImport("mvDeviceManager", EntryPoint = "OBJ_GetElementCount", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
         public static extern TDMR_ERROR OBJ_GetElementCount(int hList, ref int pElementCount);

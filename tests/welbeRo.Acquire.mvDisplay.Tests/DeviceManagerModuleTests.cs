@@ -35,6 +35,11 @@ public class DeviceManagerModuleTests : IDisposable
 		string serial = "VD000003";
 		Assert.Equal(TDMR_ERROR.DMR_NO_ERROR, DMR_GetDevice(ref hDev, TDMR_DeviceSearchMode.dmdsmSerial, ref serial, 0, '*'));
 		Assert.Equal("VD000003", ReadS(hDev, "Serial"));
+		int hSerial = 0;
+		string name = "Serial", formatString = new string(' ', 16);
+		Assert.Equal(TDMR_ERROR.DMR_NO_ERROR, OBJ_GetHandle(hDev, ref name, ref hSerial));
+		Assert.Equal(TDMR_ERROR.DMR_NO_ERROR, OBJ_GetFormatString(hSerial, ref formatString, formatString.Length));
+		Assert.Equal("%s", formatString.Substring(0, formatString.IndexOf('\0')));
 
 		Assert.Equal(TDMR_ERROR.DMR_NO_ERROR, DMR_OpenDevice(hDev, ref hDrv));
 		try
