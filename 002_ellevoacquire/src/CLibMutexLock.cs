@@ -23,7 +23,13 @@ namespace ellevo.acquire
 
         public CLibMutexLock(UInt64 timeOut_ms)
         {
-            mvGlobalLock(timeOut_ms);
+            WaitResult result = mvGlobalLock(timeOut_ms);
+            if (result != WaitResult.signaled && result != WaitResult.abandoned)
+            {
+                // Not acquired: neither Dispose nor the finalizer may unlock it.
+                disposed = true;
+                throw new AcquireException("mvGlobalLock returned " + result);
+            }
         }
 
         public void Dispose()

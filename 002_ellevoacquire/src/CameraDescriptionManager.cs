@@ -37,14 +37,14 @@ namespace ellevo.acquire
 
     /// <summary>
     /// Looks in the shared list-name map first, then in the family map. Because the shared map is
-    /// not split by family, a hit there yields an index that is only meaningful if the name really
-    /// belongs to the family whose list the caller indexes.
+    /// not split by family, a hit there counts only if the entry at that index of the family list
+    /// has that list entry name.
     /// </summary>
-    private bool locateDescription(Dictionary<string, int> m, string name, out int index)
+    private bool locateDescription(Dictionary<string, int> m, IReadOnlyList<CameraDescription> v, string name, out int index)
     //-----------------------------------------------------------------------------
     {
       update();
-      return mListNameToDescription.TryGetValue(name, out index) || m.TryGetValue(name, out index);
+      return (mListNameToDescription.TryGetValue(name, out index) && index < v.Count && ((ComponentAccess)v[index]).name == name) || m.TryGetValue(name, out index);
     }
     /// <summary>
     /// Appends the description and records its name, so the returned index is always the position
@@ -135,7 +135,7 @@ namespace ellevo.acquire
     {
       int index;
       // Returns null rather than throwing when the name is not found.
-      if (!locateDescription(mCLNameToDescription, name, out index)) { return null; }
+      if (!locateDescription(mCLNameToDescription, vCLDescriptions, name, out index)) { return null; }
       return vCLDescriptions[index];
     }
 
@@ -144,7 +144,7 @@ namespace ellevo.acquire
     //-----------------------------------------------------------------------------
     {
       int index;
-      if (!locateDescription(mDigitalNameToDescription, name, out index)) { return null; }
+      if (!locateDescription(mDigitalNameToDescription, vDigitalDescriptions, name, out index)) { return null; }
       return vDigitalDescriptions[index];
     }
 
@@ -153,7 +153,7 @@ namespace ellevo.acquire
     //-----------------------------------------------------------------------------
     {
       int index;
-      if (!locateDescription(mStdNameToDescription, name, out index)) { return null; }
+      if (!locateDescription(mStdNameToDescription, vStdDescriptions, name, out index)) { return null; }
       return vStdDescriptions[index];
     }
 
@@ -162,7 +162,7 @@ namespace ellevo.acquire
     //-----------------------------------------------------------------------------
     {
       int index;
-      if (!locateDescription(mNonStdNameToDescription, name, out index)) { return null; }
+      if (!locateDescription(mNonStdNameToDescription, vNonStdDescriptions, name, out index)) { return null; }
       return vNonStdDescriptions[index];
     }
 

@@ -300,11 +300,12 @@ namespace ellevo.acquire
       }
       set
       {
-        // In user mode this writes aoiWidth and then also tries the description, so both may be
-        // changed.
+        // In user mode this writes aoiWidth alone; other modes write the description and fall back
+        // on aoiWidth.
         if ((CameraAoiMode)aoiMode == CameraAoiMode.user)
         {
           aoiWidth.write(value);
+          return;
         }
         try
         {
@@ -339,10 +340,11 @@ namespace ellevo.acquire
       }
       set
       {
-        // As with width, user mode writes aoiHeight and then still tries the description.
+        // As with width, user mode writes aoiHeight alone.
         if ((CameraAoiMode)aoiMode == CameraAoiMode.user)
         {
           aoiHeight.write(value);
+          return;
         }
         try
         {

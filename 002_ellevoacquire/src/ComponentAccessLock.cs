@@ -48,24 +48,27 @@ namespace ellevo.acquire
         {
             if (!disposed)
             {
+                // This thread's count of this lock's mode after the release; stays -1 where the
+                // thread holds none of that mode, as on the finalizer thread.
+                int left = -1;
                 if (this.lockMode == LockMode.read)
                 {
                     if (ComponentAccessLock.readLockCount > 0)
                     {
-                        ComponentAccessLock.readLockCount--;
+                        left = --ComponentAccessLock.readLockCount;
                     }
                 }
                 else
                 {
                     if (ComponentAccessLock.writeLockCount > 0)
                     {
-                        ComponentAccessLock.writeLockCount--;
+                        left = --ComponentAccessLock.writeLockCount;
                     }
                 }
 
-                // Releases the native lock only once this thread holds no read and no write locks,
-                // so nested instances keep it held.
-                if ((ComponentAccessLock.readLockCount == 0) && (ComponentAccessLock.writeLockCount == 0))
+                // Releases the native lock when this thread's last lock of this mode goes, as its
+                // first lock of that mode took it, so nested instances keep it held.
+                if (left == 0)
                 {
                     mvUnlockCompAccess();
                 }

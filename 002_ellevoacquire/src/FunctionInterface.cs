@@ -276,12 +276,14 @@ namespace ellevo.acquire
             // separately from the driver return code.
             if ((RequestResult)request.requestResult != RequestResult.OK)
             {
+                request.imageRequestUnlock();
                 throw new AcquireRequestResultException((RequestResult)request.requestResult, "DMR_ImageRequestWaitFor returned DMR_NO_ERROR, but request.requestResult", device);
             }
             // The state check comes after the result check, so a failed capture reports its
             // RequestResult rather than the state.
             if ((RequestState)request.requestState != RequestState.ready)
             {
+                request.imageRequestUnlock();
                 throw new Exception("Wrong request state for device " + device + ": " + (string)request.requestState);
             }
         }
@@ -290,7 +292,7 @@ namespace ellevo.acquire
         /// The command waits until a requested image is ready.
         /// </summary>
         /// <remarks>
-        /// Method returns if result is available (image is captured) or at the latest after 1500ms has elapsed.
+        /// Method returns if result is available (image is captured) or at the latest after timeout_ms milliseconds have elapsed.
         /// </remarks>
         /// <param name="requestNr">Reference to the request number of the request.</param>
         /// <returns><c>true</c> if the function succeeds.
@@ -298,7 +300,7 @@ namespace ellevo.acquire
         /// In this case <paramref name="requestNr"/> is undefined.</returns>
         public bool imageRequestWaitFor(int timeout_ms, out int requestNr)
         {
-            requestNr = imageRequestWaitFor(1500);
+            requestNr = imageRequestWaitFor(timeout_ms);
             // A negative value is the failure marker from the int overload. Any non-negative value
             // is a valid request number.
             return requestNr >= 0;
@@ -384,6 +386,10 @@ namespace ellevo.acquire
             // mode through the catch path.
             int i = imageRequestWaitFor(-1);
             irc.mode.write(saved);
+            if (i < 0)
+            {
+                throw new AcquireDevMgrException(DevMgrError.DEV_WAIT_FOR_REQUEST_FAILED, "DMR_ImageRequestWaitFor", device);
+            }
             // The buffer is built before the unlock, because an unlocked request may be
             // overwritten by the driver.
             ImageBuffer result = new ImageBuffer(device, i);

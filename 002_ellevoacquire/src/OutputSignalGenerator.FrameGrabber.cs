@@ -369,8 +369,8 @@ namespace ellevo.acquire
         public bool undefineSignal(DigitalOutput output)
         {
             OutputProperties outProp = getOutputProperties(output);
-            // This requires a valid DigitalSignal, not a valid mode, before it writes manual mode.
-            if (outProp != null && outProp.digitalSignal.isValid)
+            // This requires a valid mode, the one property it writes, not a valid DigitalSignal.
+            if (outProp != null && outProp.mode.isValid)
             {
                 outProp.mode.write(DeviceDigitalOutputMode.manual);
                 return true;

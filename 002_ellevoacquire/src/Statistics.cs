@@ -45,13 +45,12 @@ namespace ellevo.acquire
 		}
 
 		/// <summary>
-		/// When the list was not found resetStatistics is null and this throws
-		/// NullReferenceException before the isOK test; otherwise a missing method returns
-		/// DMR_FEATURE_NOT_AVAILABLE as an int.
+		/// When the list was not found resetStatistics is null; then, as for a missing method, this
+		/// returns DMR_FEATURE_NOT_AVAILABLE as an int.
 		/// </summary>
 		public int reset()
 		{
-			if (resetStatistics.isOK)
+			if (resetStatistics != null && resetStatistics.isOK)
 			{
 				return resetStatistics.call();
 			}

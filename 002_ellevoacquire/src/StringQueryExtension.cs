@@ -7,7 +7,8 @@ using System.Text;
 namespace ellevo.acquire
 {
 	/// <summary>
-	/// Maps each StringQuery to its native getter, reading into a fixed 128-character buffer.
+	/// Maps each StringQuery to its native getter, reading into a 128-character buffer that grows
+	/// while the value does not fit.
 	/// </summary>
 	internal static class StringQueryExtension
 	{
@@ -98,6 +99,11 @@ namespace ellevo.acquire
 		{
 			StringBuilder buffer = new StringBuilder(128);
 			PropHandlingError result = cFunction(query, hObj, buffer, index);
+			while (result == PropHandlingError.PROPHANDLING_INPUT_BUFFER_TOO_SMALL)
+			{
+				buffer = new StringBuilder(buffer.Capacity * 2);
+				result = cFunction(query, hObj, buffer, index);
+			}
 			if ((int)result < 0)
 			{
 				Trace.TraceError("Error{0}: {1} returned {2})", ComponentAccess.getComponentName(hObj), cFunctionName(query), result);

@@ -34,8 +34,7 @@ namespace ellevo.acquire
 		public readonly EnumPropertyI<BlueFOXFooterMode> footerMode;
 
 		/// <summary>
-		/// advancedImageInfo is never assigned in this constructor, so reading gives false and
-		/// writing does nothing unless it is set elsewhere.
+		/// Reads false and writes nothing where the device has no AdvancedImageInfo property.
 		/// </summary>
 		public bool calculateImageAverage
 		{
@@ -54,6 +53,7 @@ namespace ellevo.acquire
 
 		internal SystemBlueFOX(Device device) : base(device)
 		{
+			advancedImageInfo = new EnumPropertyI<AdvancedImageInfo>(hObj, "AdvancedImageInfo");
 			powerMode = new EnumPropertyI<DevicePowerMode>(hObj, "PowerMode");
 			int hList;
 			// Camera-specific properties live in a sublist; without it both fields stay null.

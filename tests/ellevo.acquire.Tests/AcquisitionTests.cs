@@ -100,9 +100,36 @@ public class AcquisitionTests
 			Request request;
 			var e = Assert.Throws<AcquireDevMgrException>(() => device.getFunctionInterface().imageRequestWaitFor(20, out request));
 			Assert.Equal(DevMgrError.DMR_TIMEOUT, e.errorCode);
+			int nr;
+			var watch = System.Diagnostics.Stopwatch.StartNew();
+			Assert.False(device.getFunctionInterface().imageRequestWaitFor(20, out nr));
+			Assert.True(watch.ElapsedMilliseconds < 1000);
 		}
 		finally
 		{
+			device.close();
+		}
+	}
+
+	[Fact]
+	public void FailedCaptureLeavesTheRequestUnlocked()
+	{
+		Device device = DeviceManagerTests.Open("VD000003");
+		FunctionInterface fi = device.getFunctionInterface();
+		Request first = fi.getRequest(0);
+		try
+		{
+			// A user buffer smaller than the image makes the capture fail.
+			first.imageMemoryMode.write(RequestImageMemoryMode.user);
+			first.imageSize.write(16);
+			Request request;
+			fi.imageRequestSingle();
+			Assert.Throws<AcquireRequestResultException>(() => fi.imageRequestWaitFor(1000, out request));
+			Assert.Equal(RequestState.idle, (RequestState)first.requestState);
+		}
+		finally
+		{
+			first.imageMemoryMode.write(RequestImageMemoryMode.auto);
 			device.close();
 		}
 	}

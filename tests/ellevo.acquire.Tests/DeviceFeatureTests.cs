@@ -45,6 +45,10 @@ public class DeviceFeatureTests
 			Assert.Contains(ImageDestinationPixelFormat.RGBx888Planar, device.getImageDestination().pixelFormat.listOfValidValues);
 			device.getImageDestination().scalerInterpolationMode.write(ScalerInterpolationMode.cubic);
 			Assert.Equal(ScalerInterpolationMode.cubic, device.getImageDestination().scalerInterpolationMode.read());
+			var system = (SystemBlueFOX)device.getSystemSettings();
+			system.calculateImageAverage = true;
+			Assert.True(system.calculateImageAverage);
+			system.calculateImageAverage = false;
 		});
 		With("GX000002", device =>
 		{
@@ -168,6 +172,9 @@ public class DeviceFeatureTests
 		var indexes = new List<int>();
 		userData.validUserDataEntryIndexes(indexes);
 		Assert.Equal("line 3", userData.getUserDataEntry(indexes[indexes.Count - 1]).data.read());
+		string text = new string('x', 200);
+		entry.data.write(text);
+		Assert.Equal(text, entry.data.read());
 		userData.deleteEntry(entry);
 		Assert.False(entry.isValid);
 	}
@@ -181,6 +188,7 @@ public class DeviceFeatureTests
 		{
 			var manager = new CameraDescriptionManager(device);
 			Assert.Equal(4, manager.totalCameraDescriptionCount);
+			Assert.Null(manager.cameraDescriptionStandard("CameraLink_Generic"));
 			Assert.Equal(DevMgrError.DMR_NO_ERROR, manager.cameraDescriptionCameraLink("CameraLink_Generic").copyDescription("Line"));
 			Assert.Equal(2, manager.CLCameraDescriptionCount);
 
@@ -192,6 +200,13 @@ public class DeviceFeatureTests
 			line.aoiWidth.write(100);
 			Assert.Equal(DevMgrError.DMR_NO_ERROR, line.importDescription());
 			Assert.Equal(320, line.aoiWidth.read());
+			int lineHeight = line.aoiHeight.read();
+			grabber.aoiMode.write(CameraAoiMode.user);
+			grabber.width = 200;
+			grabber.height = 100;
+			grabber.aoiMode.write(CameraAoiMode.full);
+			Assert.Equal(320, line.aoiWidth.read());
+			Assert.Equal(lineHeight, line.aoiHeight.read());
 			grabber.getCameraDescription("Standard_CCIR");
 		});
 		Environment.SetEnvironmentVariable("MVDM_SETTINGS_DIR", null);

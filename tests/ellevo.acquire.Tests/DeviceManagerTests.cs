@@ -117,6 +117,7 @@ public class DeviceManagerTests
 	{
 		Device device = DeviceManager.getDeviceBySerial("VD000003");
 		Assert.False(new PropertyS(device.hDev, "NoSuchProperty").isOK);
+		Assert.Equal((int)DevMgrError.DMR_FEATURE_NOT_AVAILABLE, new Statistics(device).reset());
 	}
 
 	[Fact]
@@ -142,5 +143,15 @@ public class DeviceManagerTests
 		var e = Assert.Throws<AcquirePropHandlingException>(() => device.serial.write("other"));
 		Assert.Equal(PropHandlingError.PROPHANDLING_NO_WRITE_RIGHTS, e.errorCode);
 		Assert.Equal("VD000003", e.deviceSerial);
+	}
+
+	[Fact]
+	public void HeldGlobalLockIsNotTakenAgain()
+	{
+		using (new CLibMutexLock())
+		{
+			Assert.Throws<AcquireException>(() => new CLibMutexLock(50));
+		}
+		new CLibMutexLock(50).Dispose();
 	}
 }
