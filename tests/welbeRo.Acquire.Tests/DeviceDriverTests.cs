@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Runtime.InteropServices;
 using NeuroCheck.BaseTypes.DeviceDriver;
 using welbeRo.Acquire.NeuroCheck;
@@ -173,6 +174,62 @@ namespace welbeRo.Acquire.Tests
       }
     }
 
+    [Fact]
+    public void AliasOpensTheCameraWithThatSerialRatherThanOneWhoseSerialIsPartOfIt()
+    {
+      // A second virtual camera whose serial is the first one's with a digit added.
+      string second = Simulated("mvVirtualDevice").serial.readS() + "1";
+      if (!mv.DeviceManager.deviceList.Any(d => d.serial.readS() == second))
+      {
+        Environment.SetEnvironmentVariable("MVDM_DEVICES", string.Join(";", mv.DeviceManager.deviceList.Select(d => d.family.readS() + ":" + d.serial.readS() + ":" + d.product.readS()))
+          + ";mvVirtualDevice:" + second + ":VirtualDevice");
+        mv.DeviceManager.updateDeviceList();
+      }
+      int id;
+      Assert.True(driver.OpenDevice(second, out id), LastError());
+      try
+      {
+        mv.Device opened;
+        Assert.True(driver.GetMvDeviceByID(id, out opened));
+        Assert.Equal(second, opened.serial.readS());
+      }
+      finally
+      {
+        Assert.True(driver.CloseDevice(id));
+      }
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void GrabsFromDeviceThatIsOpenAlready(bool withLog)
+    {
+      mv.Device device = Simulated("mvVirtualDevice");
+      if (!device.isOpen)
+        device.open();
+      if (!withLog)
+      {
+        object none = null;
+        driver.ControlDriver(NcDeviceDriverControlSelectionCodeInfo.cdsciLogMessage, ref none);
+      }
+      int id;
+      Assert.True(driver.OpenDevice(device.serial.readS(), out id), LastError());
+      try
+      {
+        Control(id, Code.cdscOpen);
+        int channels = (NcCameraDeviceColorTypeInfo)Control(id, Code.cdscColorType) == NcCameraDeviceColorTypeInfo.Gray ? 1 : 3;
+        object frame = new byte[(int)Control(id, Code.cdscFrameSizeX) * (int)Control(id, Code.cdscFrameSizeY) * channels];
+        object dataEx = null;
+        Control(id, Code.cdscImageFrameAcquire);
+        Assert.True(driver.ControlDevice(id, Code.cdscGetImageFrame, ref frame, ref dataEx), LastError());
+        Assert.Contains((byte[])frame, b => b != 0);
+      }
+      finally
+      {
+        Assert.True(driver.CloseDevice(id));
+      }
+    }
+
     [Theory]
     [InlineData("mvVirtualDevice", NcCameraDeviceColorTypeInfo.Gray, NcCameraDeviceBusTypeInfo.Special, "Virtual")]
     [InlineData("mvBlueFOX", NcCameraDeviceColorTypeInfo.Color_RGB24, NcCameraDeviceBusTypeInfo.USB, "Not Supported")]
@@ -228,6 +285,12 @@ namespace welbeRo.Acquire.Tests
         Marshal.Copy(request.imageData.read(), expected, 0, expected.Length);
         Assert.Equal(expected, (byte[])frame);
         Assert.Contains((byte[])frame, b => b != 0);
+
+        // A host buffer larger than the image gets the image; the bytes past it stay as they were.
+        object larger = Enumerable.Repeat((byte)0xAB, expected.Length + 16).ToArray();
+        Assert.True(driver.ControlDevice(id, Code.cdscGetImageFrame, ref larger, ref dataEx));
+        Assert.Equal(expected, ((byte[])larger).Take(expected.Length));
+        Assert.All(((byte[])larger).Skip(expected.Length), b => Assert.Equal((byte)0xAB, b));
       });
     }
 
@@ -292,6 +355,19 @@ namespace welbeRo.Acquire.Tests
       Assert.True(Simulated("mvVirtualDevice").isOpen);
       driver.Dispose();
       Assert.False(Simulated("mvVirtualDevice").isOpen);
+    }
+
+    [Fact]
+    public void ClosedDeviceCanBeDisposed()
+    {
+      WithOpenDevice("mvVirtualDevice", id =>
+      {
+        Device device;
+        Assert.True(driver.GetDeviceByID(id, out device));
+        Assert.True(device.Close());
+        device.Dispose();
+        Assert.False(Simulated("mvVirtualDevice").isOpen);
+      });
     }
 
     [Fact]

@@ -118,6 +118,25 @@ namespace welbeRo.Acquire.Tests
 		}
 
 		[Fact]
+		public void RefreshShowsTheDevicesEnumValue()
+		{
+			Device dev = Open(Colour);
+			PropertyI trigger = new PropertyI(dev, DeviceListType.setting, "TriggerMode");
+			string before = trigger.readS();
+			using (FDevicePropertyGrid f = ShowGrid(dev))
+			{
+				ComboBox cb = Editor<ComboBox>(f, "/Camera/TriggerMode");
+				Assert.Equal(before, cb.Text);
+				string other = cb.Items.Cast<string>().First(t => t != before);
+				trigger.writeS(other);
+				f.propertyGrid.UpdateProperties();
+				Assert.Equal(other, cb.Text);
+				f.Close();
+			}
+			trigger.writeS(before);
+		}
+
+		[Fact]
 		public void SliderSetsNumericProperty()
 		{
 			Device dev = Open(Colour);

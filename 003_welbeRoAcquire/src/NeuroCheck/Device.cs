@@ -178,6 +178,12 @@ namespace welbeRo.Acquire.NeuroCheck
             // Blocks for up to maxWaitTime_ms (50000 ms, i.e. 50 s) for the single request queued
             // on the line above.
             tmpRequestNr = functionInterface.imageRequestWaitFor(maxWaitTime_ms);
+            // A negative number means that no request came back in time, so there is none to fetch.
+            if (tmpRequestNr < 0)
+            {
+                WriteLog(TStatusText.Error, "DigitizeSynchronous() [" + m_mvDevice.product.readS() + "] No image within " + maxWaitTime_ms + " ms.");
+                return false;
+            }
             tmpRequest = functionInterface.getRequest(tmpRequestNr);
             // The computed size is stored in tmpImageSize, and the return value only tells whether
             // the pixel format is Mono8 or RGBx888Planar; the copy itself happens later in
@@ -194,10 +200,9 @@ namespace welbeRo.Acquire.NeuroCheck
                 
                 WriteLog(TStatusText.NotSet,
                          "GetImageFrame() [" + m_mvDevice.product.readS() + "] Tmp. RequestNr: " + tmpRequest.requestNr);
-                // Copies exactly the length of the host buffer, so the caller must size
-                // objImageFrame to at least the request's image size, or the copy reads past the
-                // driver's image memory.
-                Marshal.Copy(tmpRequest.imageData.read(), (byte[])objImageFrame, 0, ((byte[])objImageFrame).Length);
+                // Copies the request's image size, or the length of the host buffer where that is
+                // smaller, so the copy never reads past the driver's image memory.
+                Marshal.Copy(tmpRequest.imageData.read(), (byte[])objImageFrame, 0, Math.Min(tmpRequest.imageSize.read(), ((byte[])objImageFrame).Length));
                 return true;
             }
             if (tmpRequest == null)
@@ -263,9 +268,9 @@ namespace welbeRo.Acquire.NeuroCheck
         {
             try
             {
-                // The device is closed only if it is open, but the reference is always dropped
-                // afterwards.
-                if (m_mvDevice.isOpen) m_mvDevice.close();
+                // The device is closed only if it is open (Close may have let it go already), but
+                // the reference is always dropped afterwards.
+                if (m_mvDevice != null && m_mvDevice.isOpen) m_mvDevice.close();
                 m_mvDevice = null;    
             }
             catch(Exception e)
@@ -276,11 +281,14 @@ namespace welbeRo.Acquire.NeuroCheck
         #region private functions
         private bool InitializeDevice(ref ellevo.acquire.Device device)
         {
-            // An already open device is not initialised again: no format, handles or image info
-            // are set, so the size and format queries return defaults.
+            // An already open device is not initialised again: its format is left as it is, but
+            // this instance still takes its own function interface and the image and device info.
             if (device.isOpen)
             {                
-                m_eventLogAccess.AddWarning(this, this.GetType().Name + " | [" + device.serial.readS() + "] " + m_mvDevice.product.read() + " already open, therefore should be already initilized.");
+                if (m_eventLogAccess != null) m_eventLogAccess.AddWarning(this, this.GetType().Name + " | [" + device.serial.readS() + "] " + m_mvDevice.product.read() + " already open, therefore should be already initilized.");
+                this.functionInterface = device.getFunctionInterface();
+                GetRequestInfo();
+                GetDeviceInfo();
                 return false;
             }
             // GigE devices are switched to the GenICam interface layout before open, since the

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Reflection;
 
 #region NeuroCheck specific includes
@@ -240,8 +241,10 @@ namespace welbeRo.Acquire.NeuroCheck
       {
         tmpDevice = mv.DeviceManager.getDevice(index);
 
-        // Check for alias if someone (e.g. one us) sets gobal alias
-        if (alias.Contains(tmpDevice.serial.readS()))
+        // Check for alias if someone (e.g. one us) sets gobal alias; a serial that is only part of
+        // another camera's serial found in the alias does not count
+        string serial = tmpDevice.serial.readS();
+        if (alias.Contains(serial) && !mv.DeviceManager.deviceList.Any(d => d.serial.readS() != serial && d.serial.readS().Contains(serial) && alias.Contains(d.serial.readS())))
         {
           // Found device
           break;
@@ -445,6 +448,7 @@ namespace welbeRo.Acquire.NeuroCheck
         // The dialog result is ignored, so isDialogCancelled is false whenever the device is
         // found, even if the user closes the dialog.
         propertyGrid.ShowDialog();
+        propertyGrid.Dispose();
         Device device;
         if (GetDeviceByID(tempDeviceId, out device))
           device.GetRequestInfo(); // Request Information without showing to simuate normal grab
@@ -569,8 +573,9 @@ namespace welbeRo.Acquire.NeuroCheck
         switch (status)
         {
           case TStatusText.Error: this.m_eventLogAccess.AddError(this, text); break;
-          case TStatusText.Warning: this.m_eventLogAccess.AddInformation(this, text); break;
+          case TStatusText.Warning: this.m_eventLogAccess.AddWarning(this, text); break;
           case TStatusText.Info: this.m_eventLogAccess.AddInformation(this, text); break;
+          case TStatusText.Debug: this.m_eventLogAccess.AddDebugMessage(this, text); break;
         }
     }
 

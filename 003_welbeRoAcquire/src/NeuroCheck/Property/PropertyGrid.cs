@@ -137,6 +137,9 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                         {
                             HoverLabel.panAdd.Visible = true;
                             this.AutoSize = false;
+                            // Turning AutoSize off keeps the grown height, so the row is set back to
+                            // one row, as the editor column clamps its item.
+                            Height = ROW_HEIGHT;
                             PropertyCatArgs p = new PropertyCatArgs(_Collapsed, Height);
                             if (PropCollapse != null)
                                 PropCollapse(this, p);
@@ -916,6 +919,17 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                     #endregion ctPropString
                                 }
                             #endregion Textbox
+
+                            #region ComboBox
+                            if (ct.GetType() == typeof(ComboBox))
+                            {
+                                PropertyI p = (PropertyI)m_component;
+                                ComboBox cb = (ComboBox)ct;
+
+                                cb.Enabled = p.isWritable;
+                                cb.SelectedIndex = cb.Items.IndexOf(p.readS());
+                            }
+                            #endregion ComboBox
                         }
                         catch (Exception ex)
                         {
@@ -1017,6 +1031,17 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                     #endregion ctPropString
                                 }
                             #endregion Textbox
+
+                            #region ComboBox
+                            if (ct.GetType() == typeof(ComboBox))
+                            {
+                                PropertyI p = (PropertyI)m_component;
+                                ComboBox cb = (ComboBox)ct;
+
+                                cb.Enabled = p.isWritable;
+                                cb.SelectedIndex = cb.Items.IndexOf(p.readS());
+                            }
+                            #endregion ComboBox
                         }
                         catch (Exception ex)
                         {
@@ -1113,8 +1138,8 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                         }
                     }
 
-                    // A failed enum write is only logged to the console. Failed numeric and text
-                    // writes show a message box instead.
+                    // A failed enum write is shown in a message box, as failed numeric and text
+                    // writes are, and the box goes back to the device's value.
                     try
                     {
                         cp.write(value);
@@ -1128,7 +1153,13 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                         if (PropCollapse != null)
                             PropCollapse(this);
                     }
-                    catch (Exception ex) { Console.WriteLine(ex); }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        _isUpdating = true;
+                        ((ComboBox)sender).SelectedIndex = ((ComboBox)sender).Items.IndexOf(cp.readS());
+                        _isUpdating = false;
+                    }
                 }
             }
 
@@ -1372,6 +1403,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                 throw new NotSupportedException(m_component.type.ToString());
                         }
                     }
+                    f.Dispose();
                 }
             }
         }
@@ -1583,6 +1615,8 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                     {
                         labelPanel.PropCollapse += new PropertyGridLabelItem.PropertyCollapse(pg_PropCollapse);
                         AddPropertyPanel(subComp, labelPanlCat, controlPanlCat);
+                        // The pair built above is not used, so its editor item's timer is stopped.
+                        controlPanel1.Close();
                     }
                     else
                     {
