@@ -244,7 +244,7 @@ namespace welbeRo.Acquire.NeuroCheck
         // Check for alias if someone (e.g. one us) sets gobal alias; a serial that is only part of
         // another camera's serial found in the alias does not count
         string serial = tmpDevice.serial.readS();
-        if (alias.Contains(serial) && !mv.DeviceManager.deviceList.Any(d => d.serial.readS() != serial && d.serial.readS().Contains(serial) && alias.Contains(d.serial.readS())))
+        if (alias.Contains(serial) && !mv.DeviceManager.deviceList.Select(d => d.serial.readS()).Any(s => s != serial && s.Contains(serial) && alias.Contains(s)))
         {
           // Found device
           break;
