@@ -1,4 +1,4 @@
-// Short example of the 001 modules, written as a Visual Basic caller uses them: module functions
+// Short example of the welbeRo.Acquire.mvDisplay modules, written as a Visual Basic caller uses them: module functions
 // called without the class name, fixed-size string buffers, error codes checked after each call.
 // Usage: welbeRo.Acquire.mvDisplay.Example.exe [serial]   (opens the given device, else the first)
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the host program's types: only the interfaces and enum members the plug-in (003) names.
+// Stand-in for the host program's types: only the interfaces and enum members the plug-in (welbeRo.Acquire) names.
 using System;
 
 namespace NeuroCheck.BaseTypes.DeviceDriver

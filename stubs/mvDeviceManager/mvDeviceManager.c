@@ -1,9 +1,10 @@
 /* Stand-in for the camera maker's native device manager: simulates cameras (a property tree,
  * devices, image requests) so the project's code runs without hardware.
  *
- * Written from the DllImport declarations in 001/002 and their callers. The tree's contents are
- * described in mvDeviceManager.tree (assembled into the library, see TREE_FILE below); this file
- * holds the handle table, the OBJ_* access to the tree and the DMR_* device functions.
+ * Written from the DllImport declarations in welbeRo.Acquire.mvDisplay and ellevo.acquire and
+ * their callers. The tree's contents are described in mvDeviceManager.tree (assembled into the
+ * library, see TREE_FILE below); this file holds the handle table, the OBJ_* access to the tree
+ * and the DMR_* device functions.
  * Handles: (slot << 16) | index of the element in its parent list. One global mutex guards all. */
 #define _GNU_SOURCE
 #include <ctype.h>
@@ -23,7 +24,7 @@
 __asm__(".section .rodata\n.global mvdm_tree_text\n.hidden mvdm_tree_text\nmvdm_tree_text:\n.incbin \"" TREE_FILE "\"\n.byte 0\n.previous\n");
 extern const char mvdm_tree_text[];
 
-/* ------------------------------------------------------------------ error codes (002 enums) */
+/* ------------------------------------------------------------------ error codes (ellevo.acquire enums) */
 enum {
 	PH_NOT_A_LIST = -2000, PH_NOT_A_PROPERTY = -2001, PH_NOT_A_METHOD = -2002, PH_NO_WRITE_RIGHTS = -2004,
 	PH_NO_MODIFY_SIZE_RIGHTS = -2005, PH_INVALID_PROP_VALUE = -2012, PH_VAL_ID_OUT_OF_BOUNDS = -2014,

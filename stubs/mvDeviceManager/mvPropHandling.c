@@ -1,5 +1,5 @@
 /* Stand-in for the camera maker's native property-handling library: only the locks that
- * 002's ComponentAccessLock and CLibMutexLock call (mvLockCompAccess/mvUnlockCompAccess,
+ * ellevo.acquire's ComponentAccessLock and CLibMutexLock call (mvLockCompAccess/mvUnlockCompAccess,
  * mvGlobalLock/mvGlobalUnlock). Locks are counters under a mutex, so any thread (also a
  * finalizer) may release them. */
 #include <errno.h>

@@ -1,6 +1,6 @@
 /* Stand-in for the native image display: keeps each display's state (window, image size and format) and draws nothing.
  *
- * It exports the functions the 001 module mvDisplay.cs declares. A display is a slot in a table;
+ * It exports the functions the welbeRo.Acquire.mvDisplay module mvDisplay.cs declares. A display is a slot in a table;
  * its handle is the slot number + 1 (so it also fits the int that mvInitDisplayWindow and
  * mvGetDisplayStructure return). Functions returning int answer 0 on success and -1 for an
  * unknown handle or a missing image; image data is not kept beyond the call. */

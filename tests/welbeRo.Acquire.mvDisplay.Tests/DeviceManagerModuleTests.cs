@@ -2,7 +2,7 @@ using System;
 using Xunit;
 using static welbeRo.Acquire.mvDisplay.mvDeviceManager;
 
-/// <summary>The 001 device-manager module called as a Visual Basic caller calls it.</summary>
+/// <summary>The welbeRo.Acquire.mvDisplay device-manager module called as a Visual Basic caller calls it.</summary>
 public class DeviceManagerModuleTests : IDisposable
 {
 	int hdmr;
