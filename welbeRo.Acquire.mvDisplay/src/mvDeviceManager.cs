@@ -261,7 +261,7 @@ namespace welbeRo.Acquire.mvDisplay
         public static extern TDMR_ERROR DMR_OpenDevice(int hDev, ref int hDrv);
 
         [DllImport("mvDeviceManager", EntryPoint = "DMR_CloseDevice", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
-        public static extern TDMR_ERROR DMR_CloseDevice(int hDev, int p1);
+        public static extern TDMR_ERROR DMR_CloseDevice(int hDrv, int hDev);
 
         [DllImport("mvDeviceManager", EntryPoint = "DMR_Close", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
         public static extern TDMR_ERROR DMR_Close();
