@@ -1,5 +1,6 @@
-// Short example of the welbeRo.Acquire.mvDisplay modules, written as a Visual Basic caller uses them: module functions
-// called without the class name, fixed-size string buffers, error codes checked after each call.
+// Short example of the welbeRo.Acquire.mvDisplay modules, written as a Visual Basic caller uses
+// them: module functions called without the class name, fixed-size string buffers, error codes
+// checked after each call.
 // Usage: welbeRo.Acquire.mvDisplay.Example.exe [serial]   (opens the given device, else the first)
 using System;
 using System.Runtime.InteropServices;
