@@ -16,7 +16,7 @@ namespace welbeRo.Acquire.NeuroCheck
         {
             m_eventLogAccess = pEventLogAccess;
             m_Alias = alias;
-            m_tempDevicId = tempDeviceId;
+            m_tempDeviceId = tempDeviceId;
             m_mvDevice = pMvDevice;
             InitializeDevice(ref m_mvDevice);
         }
@@ -31,7 +31,7 @@ namespace welbeRo.Acquire.NeuroCheck
         {
             get
             {
-                return m_tempDevicId;
+                return m_tempDeviceId;
             }
         }
         public ellevo.acquire.Device mvDevice
@@ -508,7 +508,7 @@ namespace welbeRo.Acquire.NeuroCheck
         #endregion
 
         string m_Alias;
-        int m_tempDevicId;
+        int m_tempDeviceId;
         ellevo.acquire.Device m_mvDevice;
     }
 }
