@@ -379,14 +379,14 @@ namespace welbeRo.Acquire.NeuroCheck
         {
             // The dummy request is used only to read image geometry and format; it is then reset
             // and unlocked so it does not hold a buffer.
-            ellevo.acquire.Request tmpRequest = functionInterface.dummyRequest;
-            m_BytesPerPixel = tmpRequest.imageBytesPerPixel.read();
-            m_ImageBufferPixelFormat = tmpRequest.imagePixelFormat.read();
-            m_ImageWidth = tmpRequest.imageWidth.read();
-            m_ImageHeight = tmpRequest.imageHeight.read();
-            m_channelCount = tmpRequest.imageChannelCount.read();                                    
-            functionInterface.imageRequestReset(tmpRequest.requestNr);
-            tmpRequest.imageRequestUnlock();
+            ellevo.acquire.Request dummyRequest = functionInterface.dummyRequest;
+            m_BytesPerPixel = dummyRequest.imageBytesPerPixel.read();
+            m_ImageBufferPixelFormat = dummyRequest.imagePixelFormat.read();
+            m_ImageWidth = dummyRequest.imageWidth.read();
+            m_ImageHeight = dummyRequest.imageHeight.read();
+            m_channelCount = dummyRequest.imageChannelCount.read();                                    
+            functionInterface.imageRequestReset(dummyRequest.requestNr);
+            dummyRequest.imageRequestUnlock();
         }
         private void GetDeviceInfo()
         {
