@@ -193,7 +193,7 @@ namespace welbeRo.Acquire.NeuroCheck
         public bool GetImageFrame(ref object objImageFrame)
         {
             LastErrorMessage = string.Empty;
-            // Only a request whose result is rrOK is copied; a missing or failed request logs and
+            // Only a request whose result is OK is copied; a missing or failed request logs and
             // returns false, so the host's buffer is left as it was.
             if (tmpRequest != null && (tmpRequest.requestResult.read() == ellevo.acquire.RequestResult.OK))
             {
