@@ -349,11 +349,11 @@ namespace welbeRo.Acquire.NeuroCheck
                     switch (component.type.ToString())
                     {
                         case "propInt":
-                            ellevo.acquire.EnumPropertyI<int> tmpPropI = (ellevo.acquire.EnumPropertyI<int>)(ellevo.acquire.PropertyI)component;
+                            ellevo.acquire.EnumPropertyI<int> tmpPropI = (ellevo.acquire.PropertyI)component;
                             tmpPropI.read();
                             break;
                         case "propInt64":
-                            ellevo.acquire.EnumPropertyI64<long> tmpPropI64 = (ellevo.acquire.EnumPropertyI64<long>)(ellevo.acquire.PropertyI64)component;
+                            ellevo.acquire.EnumPropertyI64<long> tmpPropI64 = (ellevo.acquire.PropertyI64)component;
                             tmpPropI64.read();
                             break;
                         default:
