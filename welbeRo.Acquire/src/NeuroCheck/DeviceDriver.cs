@@ -201,15 +201,15 @@ namespace welbeRo.Acquire.NeuroCheck
       {
         // Do not expect that you'll get all information while this function is called!
 
-        mv.Device m_device = mv.DeviceManager.getDevice(index);
+        mv.Device mvDevice = mv.DeviceManager.getDevice(index);
 
-        deviceName = m_device.product.readS();
-        serialNumber = m_device.serial.readS();
+        deviceName = mvDevice.product.readS();
+        serialNumber = mvDevice.serial.readS();
         // The alias is set to the serial number, and OpenDevice later matches an alias against
         // serials.
-        alias = m_device.serial.readS();
-        if (!m_device.isOpen)
-          m_device.close();
+        alias = mvDevice.serial.readS();
+        if (!mvDevice.isOpen)
+          mvDevice.close();
       }
       catch (Exception exc)
       {
@@ -282,19 +282,19 @@ namespace welbeRo.Acquire.NeuroCheck
       LastErrorCode = NcDeviceDriverError.errOK;
       LastErrorMessage = String.Empty;
 
-      Device m_device = null;
-      foreach (Device m_dev in m_colOpenDevices)
+      Device device = null;
+      foreach (Device openDevice in m_colOpenDevices)
       {
-        if (m_dev.TempDeviceId == tempDeviceId)
+        if (openDevice.TempDeviceId == tempDeviceId)
         {
-          m_device = m_dev;
+          device = openDevice;
           break;
         }
       }
-      if (m_device != null)
+      if (device != null)
       {
-        m_device.Close();
-        m_colOpenDevices.Remove(m_device);
+        device.Close();
+        m_colOpenDevices.Remove(device);
       }
       return (m_LastErrorCode == NcDeviceDriverError.errOK);
 
@@ -440,11 +440,11 @@ namespace welbeRo.Acquire.NeuroCheck
       LastErrorCode = NcDeviceDriverError.errOK;
       LastErrorMessage = String.Empty;
 
-      mv.Device m_device;
-      if (GetMvDeviceByID(tempDeviceId, out m_device))
+      mv.Device mvDevice;
+      if (GetMvDeviceByID(tempDeviceId, out mvDevice))
       {
         Property.FDevicePropertyGrid propertyGrid = new NeuroCheck.Property.FDevicePropertyGrid();
-        propertyGrid.SetDevice(ref m_device);
+        propertyGrid.SetDevice(ref mvDevice);
         // The dialog result is ignored, so isDialogCancelled is false whenever the device is
         // found, even if the user closes the dialog.
         propertyGrid.ShowDialog();
@@ -519,9 +519,9 @@ namespace welbeRo.Acquire.NeuroCheck
       LastErrorCode = NcDeviceDriverError.errOK;
       LastErrorMessage = String.Empty;
 
-      foreach (Device m_dev in this.m_colOpenDevices)
+      foreach (Device openDevice in this.m_colOpenDevices)
       {
-        m_dev.Close();
+        openDevice.Close();
       }
       m_colOpenDevices.Clear();
     }
@@ -538,11 +538,11 @@ namespace welbeRo.Acquire.NeuroCheck
     /// </summary>
     public bool GetMvDeviceByID(int id, out mv.Device device)
     {
-      foreach (Device m_device in m_colOpenDevices)
+      foreach (Device openDevice in m_colOpenDevices)
       {
-        if (m_device.TempDeviceId == id)
+        if (openDevice.TempDeviceId == id)
         {
-          device = m_device.mvDevice;
+          device = openDevice.mvDevice;
           return true;
         }
       }
@@ -552,11 +552,11 @@ namespace welbeRo.Acquire.NeuroCheck
 
     public bool GetDeviceByID(int id, out Device device)
     {
-      foreach (Device m_device in m_colOpenDevices)
+      foreach (Device openDevice in m_colOpenDevices)
       {
-        if (m_device.TempDeviceId == id)
+        if (openDevice.TempDeviceId == id)
         {
-          device = m_device;
+          device = openDevice;
           return true;
         }
       }
