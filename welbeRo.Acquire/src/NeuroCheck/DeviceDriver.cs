@@ -262,7 +262,7 @@ namespace welbeRo.Acquire.NeuroCheck
         tempDeviceId = -1;
         return false;
       }
-      // All devices opened by the mv.acquire framework are opened in shared mode, this means even if
+      // All devices opened by the ellevo.acquire framework are opened in shared mode, this means even if
       // a device is already open it can be opened again from NeuroCheck.
       this.m_temporaryDeviceID = this.m_temporaryDeviceID + 1;
 

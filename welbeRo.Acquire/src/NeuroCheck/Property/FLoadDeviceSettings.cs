@@ -15,7 +15,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
     public class FLoadDeviceSettings : FSaveLoadSettings
     {
         /// <summary>
-        /// Starts as USER_SPACE to match rbUserSpace being checked by default.
+        /// Starts as Scope.user to match rbUserSpace being checked by default.
         /// </summary>
         public Scope SettingsScope = Scope.user;
         //--------------------- constructors - destructors ----------------
@@ -65,7 +65,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
 
         /// <summary>
         /// Only rbUserSpace is wired; since the two buttons share one panel, checking rbSystemSpace
-        /// unchecks it and this handler sets SYSTEM.
+        /// unchecks it and this handler sets Scope.global.
         /// </summary>
         private void rbUserSpace_CheckedChanged(object sender, EventArgs e)
         {
