@@ -502,7 +502,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                     }
                                     #endregion Create Button
 
-                                    #region Create ListBox
+                                    #region Create NumericUpDown
                                     NumericUpDown nud = new NumericUpDown();
                                     nud.Location = new Point(0, 0);
                                     nud.MaximumSize = new Size(MAX_WIDTH, ROW_HEIGHT);
@@ -543,7 +543,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                         if (m_component.parent.name == "Statistics")
                                             m_statistics.Add(nud);
 
-                                    #endregion Create ListBox
+                                    #endregion Create NumericUpDown
                                 }
                                 break;
                             }
