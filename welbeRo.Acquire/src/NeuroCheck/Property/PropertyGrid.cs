@@ -455,8 +455,6 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                                     Controls.Add(cb);
 
                                     m_controlList.Add(cb);
-
-                                    m_controlList.Add(cb);
                                     // m_statistics holds only editors whose component sits
                                     // directly under a list named "Statistics". Only those editors
                                     // are refreshed by the timer.
