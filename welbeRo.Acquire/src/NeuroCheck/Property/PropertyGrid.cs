@@ -199,7 +199,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                 HoverLabel = new PGCat01Panel(text);
                 // Width is already 5000 here because of MinimumSize, so the header spans the whole
                 // row.
-                HoverLabel.Size = new Size(Width, 20);
+                HoverLabel.Size = new Size(Width, ROW_HEIGHT);
                 HoverLabel.Location = new Point(0, 0);
 
                 HoverLabel.CollapseVisible = isList;
