@@ -43,7 +43,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
 		{
 			m_device = device;
 			propertyGrid.SetDevice(ref m_device);
-			propertyGrid.label1.Text = device.product.readS() + " (" + device.serial.readS() + ")  ";
+			propertyGrid.lblTitle.Text = device.product.readS() + " (" + device.serial.readS() + ")  ";
 			Text = "Device properties - " + device.product.readS();
 		}
 

@@ -1745,7 +1745,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
         private Panel panDis;
         private SplitContainer scGrid;
         private RichTextBox rtbDis;
-        public Label label1;
+        public Label lblTitle;
         private FlowLayoutPanel flpPropLabels;
         private FlowLayoutPanel flpPropControl;
 
@@ -1761,7 +1761,7 @@ namespace welbeRo.Acquire.NeuroCheck.Property
         private void InitializeComponent()
         {
             this.scMain = new System.Windows.Forms.SplitContainer();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lblTitle = new System.Windows.Forms.Label();
             this.scPropTable = new System.Windows.Forms.SplitContainer();
             this.scControl = new System.Windows.Forms.SplitContainer();
             this.scGrid = new System.Windows.Forms.SplitContainer();
@@ -1792,24 +1792,24 @@ namespace welbeRo.Acquire.NeuroCheck.Property
             this.scMain.Location = new System.Drawing.Point(0, 0);
             this.scMain.Name = "scMain";
             this.scMain.Orientation = System.Windows.Forms.Orientation.Horizontal;
-            this.scMain.Panel1.Controls.Add(this.label1);
+            this.scMain.Panel1.Controls.Add(this.lblTitle);
             this.scMain.Panel2.Controls.Add(this.scPropTable);
             this.scMain.Size = new System.Drawing.Size(670, 526);
             this.scMain.SplitterDistance = 27;
             this.scMain.TabIndex = 0;
             // 
-            // label1
+            // lblTitle
             // 
-            this.label1.BackColor = System.Drawing.Color.FromArgb(49, 49, 49);
-            this.label1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.label1.ForeColor = System.Drawing.Color.White;
-            this.label1.Location = new System.Drawing.Point(0, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(670, 27);
-            this.label1.TabIndex = 0;
-            this.label1.Text = "Properties_";
-            this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.lblTitle.BackColor = System.Drawing.Color.FromArgb(49, 49, 49);
+            this.lblTitle.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.lblTitle.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblTitle.ForeColor = System.Drawing.Color.White;
+            this.lblTitle.Location = new System.Drawing.Point(0, 0);
+            this.lblTitle.Name = "lblTitle";
+            this.lblTitle.Size = new System.Drawing.Size(670, 27);
+            this.lblTitle.TabIndex = 0;
+            this.lblTitle.Text = "Properties_";
+            this.lblTitle.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             // 
             // scPropTable
             // 
