@@ -1601,10 +1601,10 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                     // "Setting/Camera", and its editor "Control_Setting/Camera".
                     labelPanel.Name = labelPanlCat.Name + "/" + subComp.name;
                     labelPanel.SetDocPanel(rtbDis);
-                    PropertyGridControlItem controlPanel1 = new PropertyGridControlItem(subComp, subComp.isList);
-                    controlPanel1.Name = controlPanlCat.Name + "/" + subComp.name;
+                    PropertyGridControlItem controlPanel = new PropertyGridControlItem(subComp, subComp.isList);
+                    controlPanel.Name = controlPanlCat.Name + "/" + subComp.name;
 
-                    labelPanel.SetControlPanel(controlPanel1);
+                    labelPanel.SetControlPanel(controlPanel);
 
                     // List components go through AddPropertyPanel, which builds its own pair.
                     // Non-list components are added directly and are not wired to ValueChanged or
@@ -1614,12 +1614,12 @@ namespace welbeRo.Acquire.NeuroCheck.Property
                         labelPanel.PropCollapse += new PropertyGridLabelItem.PropertyCollapse(pg_PropCollapse);
                         AddPropertyPanel(subComp, labelPanlCat, controlPanlCat);
                         // The pair built above is not used, so its editor item's timer is stopped.
-                        controlPanel1.Close();
+                        controlPanel.Close();
                     }
                     else
                     {
                         labelPanlCat.Controls.Add(labelPanel);
-                        controlPanlCat.Controls.Add(controlPanel1);
+                        controlPanlCat.Controls.Add(controlPanel);
                     }
                 }
 
@@ -1641,27 +1641,27 @@ namespace welbeRo.Acquire.NeuroCheck.Property
         /// </summary>
         private void AddPropertyPanel(Component comp, PropertyGridLabelItem labelPanel, PropertyGridControlItem controlPanel)
         {
-            PropertyGridLabelItem labelPanel1 = new PropertyGridLabelItem(comp, comp.name, comp.isList, true);
-            labelPanel1.Name = labelPanel.Name + "/" + comp.name;
-            labelPanel1.SetDocPanel(rtbDis);
-            labelPanel.Controls.Add(labelPanel1);
+            PropertyGridLabelItem childLabelPanel = new PropertyGridLabelItem(comp, comp.name, comp.isList, true);
+            childLabelPanel.Name = labelPanel.Name + "/" + comp.name;
+            childLabelPanel.SetDocPanel(rtbDis);
+            labelPanel.Controls.Add(childLabelPanel);
 
-            PropertyGridControlItem controlPanel1 = new PropertyGridControlItem(comp, comp.isList);
-            controlPanel1.Name = controlPanel.Name + "/" + comp.name;
-            controlPanel1.ValueChanged += new PropertyGridControlItem.PropertyValueChanged(propControl_ValueChanged);
-            controlPanel1.PropCollapse += new PropertyGridControlItem.PropertyCollapse(pgconp_PropCollapse);
-            controlPanel.Controls.Add(controlPanel1);
+            PropertyGridControlItem childControlPanel = new PropertyGridControlItem(comp, comp.isList);
+            childControlPanel.Name = controlPanel.Name + "/" + comp.name;
+            childControlPanel.ValueChanged += new PropertyGridControlItem.PropertyValueChanged(propControl_ValueChanged);
+            childControlPanel.PropCollapse += new PropertyGridControlItem.PropertyCollapse(pgconp_PropCollapse);
+            controlPanel.Controls.Add(childControlPanel);
 
-            labelPanel1.SetControlPanel(controlPanel1);
+            childLabelPanel.SetControlPanel(childControlPanel);
 
             if (comp.isList == true)
             {
-                labelPanel1.isList = true;
-                labelPanel1.PropCollapse += new PropertyGridLabelItem.PropertyCollapse(pg_PropCollapse);
+                childLabelPanel.isList = true;
+                childLabelPanel.PropCollapse += new PropertyGridLabelItem.PropertyCollapse(pg_PropCollapse);
 
                 foreach (Component subComp in ((ComponentList)comp).componentEnumerable)
                 {
-                    AddPropertyPanel(subComp, labelPanel1, controlPanel1);
+                    AddPropertyPanel(subComp, childLabelPanel, childControlPanel);
                 }
             }
         }
