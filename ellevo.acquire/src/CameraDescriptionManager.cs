@@ -56,7 +56,7 @@ namespace ellevo.acquire
     {
       int hObj_index = descriptions.Count;
       descriptions.Add(obj);
-      map.Add((string)((CameraDescription)(object)obj).name, hObj_index);
+      map.Add((string)obj.name, hObj_index);
       return hObj_index;
     }
     //-----------------------------------------------------------------------------
@@ -85,7 +85,7 @@ namespace ellevo.acquire
         int newIndex;
         // The first character of the content descriptor selects the family. An empty descriptor
         // would throw here.
-        switch ((char)current.contentDescriptor[0])
+        switch (current.contentDescriptor[0])
         {
           case 'C':
             newIndex = typeSpecificUpdate(new CameraDescriptionCameraLink(hDrv, current.hObj), vCLDescriptions, mCLNameToDescription);
@@ -175,16 +175,16 @@ namespace ellevo.acquire
       switch (name[0])
       {
         case 'S':
-          if (name.StartsWith("Standard_")) { return (CameraDescription)cameraDescriptionStandard(name); }
+          if (name.StartsWith("Standard_")) { return cameraDescriptionStandard(name); }
           break;
         case 'N':
-          if (name.StartsWith("NonStandard_")) { return (CameraDescription)cameraDescriptionNonStandard(name); }
+          if (name.StartsWith("NonStandard_")) { return cameraDescriptionNonStandard(name); }
           break;
         case 'C':
-          if (name.StartsWith("CameraLink_")) { return (CameraDescription)cameraDescriptionCameraLink(name); }
+          if (name.StartsWith("CameraLink_")) { return cameraDescriptionCameraLink(name); }
           break;
         case 'D':
-          if (name.StartsWith("Digital_")) { return (CameraDescription)cameraDescriptionDigital(name); }
+          if (name.StartsWith("Digital_")) { return cameraDescriptionDigital(name); }
           break;
       }
       // Reached when the first letter matches no family or the full prefix does not match, e.g.

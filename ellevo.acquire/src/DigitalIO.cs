@@ -31,7 +31,7 @@ namespace ellevo.acquire
             set
             {
                 // Only the bit at bitNumber is written.
-                register.write(value ? true : false, bitNumber);
+                register.write(value, bitNumber);
             }
         }
 

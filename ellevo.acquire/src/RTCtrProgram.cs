@@ -111,7 +111,7 @@ namespace ellevo.acquire
 		public DevMgrError load()
 		{
 			DevMgrError result = DMR_LoadRTCtrProgram(hDrv, hObj);
-			if ((int)result < 0)
+			if (result < 0)
 			{
 				Trace.TraceError("Error{0}: (DMR_LoadRTCtrProgram returned {1})", componentName, result);
 			}
@@ -121,7 +121,7 @@ namespace ellevo.acquire
 		public DevMgrError save()
 		{
 			DevMgrError result = DMR_SaveRTCtrProgram(hDrv, hObj);
-			if ((int)result < 0)
+			if (result < 0)
 			{
 				Trace.TraceError("Error{0}: (DMR_SaveRTCtrProgram returned {1})", componentName, result);
 			}

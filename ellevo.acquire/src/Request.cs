@@ -235,7 +235,7 @@ namespace ellevo.acquire
 		public unsafe void imageRequestConfigure()
 		{
 			DevMgrError result = DMR_ImageRequestConfigure(device.hDrv, requestNr, 0, null);
-			if ((int)result < 0)
+			if (result < 0)
 			{
 				throw new AcquireDevMgrException(result, "DMR_ImageRequestConfigure" + componentName, device);
 			}
@@ -248,7 +248,7 @@ namespace ellevo.acquire
 		public void imageRequestUnlock()
 		{
 			DevMgrError result = DMR_ImageRequestUnlock(device.hDrv, requestNr);
-			if ((int)result < 0)
+			if (result < 0)
 			{
 				throw new AcquireDevMgrException(result, "DMR_ImageRequestUnlock" + componentName, device);
 			}
@@ -282,7 +282,7 @@ namespace ellevo.acquire
 			// The struct size is passed so the driver fills only as many bytes as this layout
 			// holds.
 			DevMgrError result = DMR_GetImageRequestInfoEx(hDrv, requestNr, out this, Marshal.SizeOf(typeof(RequestInfo)), 0, 0);
-			if ((int)result < 0)
+			if (result < 0)
 			{
 				throw new AcquireDevMgrException(result, "DMR_GetImageRequestInfoEx", Component.getParentHandle(hDrv));
 			}
@@ -308,7 +308,7 @@ namespace ellevo.acquire
 		internal RequestResultAndState(int hDrv, int requestNr)
 		{
 			DevMgrError error = DMR_GetImageRequestResultEx(hDrv, requestNr, out this, Marshal.SizeOf(typeof(RequestResultAndState)), 0, 0);
-			if ((int)error < 0)
+			if (error < 0)
 			{
 				throw new AcquireDevMgrException(error, "DMR_GetImageRequestResultEx", Component.getParentHandle(hDrv));
 			}

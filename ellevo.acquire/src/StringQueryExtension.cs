@@ -104,7 +104,7 @@ namespace ellevo.acquire
 				buffer = new StringBuilder(buffer.Capacity * 2);
 				result = cFunction(query, hObj, buffer, index);
 			}
-			if ((int)result < 0)
+			if (result < 0)
 			{
 				Trace.TraceError("Error{0}: {1} returned {2})", ComponentAccess.getComponentName(hObj), cFunctionName(query), result);
 				return string.Empty;
@@ -119,7 +119,7 @@ namespace ellevo.acquire
 		internal static string getObjectName(this int hObj)
 		{
 			StringBuilder buffer = new StringBuilder(128);
-			if (hObj == -1 || (int)OBJ_GetName(hObj, buffer, buffer.Capacity) < 0)
+			if (hObj == -1 || OBJ_GetName(hObj, buffer, buffer.Capacity) < 0)
 			{
 				return string.Empty;
 			}

@@ -92,7 +92,7 @@ namespace ellevo
                 int entry;
                 DevMgrError result = DMR_CreateUserDataEntry( hDev, &entry );
 
-                if ( ( ( int )result < 0 ) || ( entry == -1 ) )
+                if ( ( result < 0 ) || ( entry == -1 ) )
                 {
                     throw new AcquireDevMgrException( result, "DMR_CreateUserDataEntry", hDev );
                 }
@@ -171,7 +171,7 @@ namespace ellevo
                 DevMgrError result = DMR_WriteUserDataToHardware( hDev );
 
                 // Only a negative result throws; zero and positive results count as success.
-                if ( ( int )result < 0 )
+                if ( result < 0 )
                 {
                     throw new AcquireDevMgrException( result, "DMR_WriteUserDataToHardware", hDev );
                 }
@@ -338,7 +338,7 @@ namespace ellevo
                 if ( isOK )
                 {
                     DevMgrError result = DMR_DeleteUserDataEntry( hDev, hList_ );
-                    if ( ( int )result < 0 )
+                    if ( result < 0 )
                     {
                         throw new AcquireDevMgrException( result, "DMR_DeleteUserDataEntry", hDev );
                     }
