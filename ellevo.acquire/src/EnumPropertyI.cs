@@ -391,7 +391,7 @@ namespace ellevo.acquire
             get
             {
                 // -1 is the same index that maxVal reads, so test this before reading maxVal.
-                return this.isConstDefined(-1);
+                return this.isConstDefined(PROP_MAX_VAL);
             }
         }
 
@@ -403,7 +403,7 @@ namespace ellevo.acquire
             get
             {
                 // -2 is the same index that minVal reads.
-                return this.isConstDefined(-2);
+                return this.isConstDefined(PROP_MIN_VAL);
             }
         }
 
@@ -415,7 +415,7 @@ namespace ellevo.acquire
             get
             {
                 // -3 is the same index that stepWidth reads.
-                return this.isConstDefined(-3);
+                return this.isConstDefined(PROP_STEP_WIDTH);
             }
         }
 
@@ -430,7 +430,7 @@ namespace ellevo.acquire
             {
                 // Read through the element path with index -1. Whether a maximum exists is
                 // reported by hasMaxVal.
-                return read(-1);
+                return read(PROP_MAX_VAL);
             }
         }
 
@@ -443,7 +443,7 @@ namespace ellevo.acquire
             get
             {
                 // Index -2 reads the minimum. Check hasMinVal first.
-                return read(-2);
+                return read(PROP_MIN_VAL);
             }
         }
 
@@ -456,7 +456,7 @@ namespace ellevo.acquire
             get
             {
                 // Index -3 reads the step width. Check hasStepWidth first.
-                return read(-3);
+                return read(PROP_STEP_WIDTH);
             }
         }
 
@@ -482,7 +482,7 @@ namespace ellevo.acquire
         {
             // An end of -1, passed on to valuesToRead, marks reading to the end of the value
             // range.
-            read(sequence, 0, -1);
+            read(sequence, 0, END_OF_LIST);
         }
 
         /// <summary>
@@ -495,7 +495,7 @@ namespace ellevo.acquire
         /// <seealso cref="read(List&lt;T>)"/>
         public void read(List<T> sequence, int start)
         {
-            read(sequence, start, -1);
+            read(sequence, start, END_OF_LIST);
         }
 
         /// <summary>
@@ -561,7 +561,7 @@ namespace ellevo.acquire
         public int[] readAll()
         {
             // Index 0 with end -1 means the whole range.
-            return this.read(0, -1);
+            return this.read(0, END_OF_LIST);
         }
 
 

@@ -365,7 +365,7 @@ namespace ellevo.acquire
         {
             get
             {
-                return isConstDefined(-1);
+                return isConstDefined(PROP_MAX_VAL);
             }
         }
 
@@ -376,7 +376,7 @@ namespace ellevo.acquire
         {
             get
             {
-                return isConstDefined(-2);
+                return isConstDefined(PROP_MIN_VAL);
             }
         }
 
@@ -387,7 +387,7 @@ namespace ellevo.acquire
         {
             get
             {
-                return isConstDefined(-3);
+                return isConstDefined(PROP_STEP_WIDTH);
             }
         }
 
@@ -402,7 +402,7 @@ namespace ellevo.acquire
             get
             {
                 // Check hasMaxVal before relying on this value.
-                return read(-1);
+                return read(PROP_MAX_VAL);
             }
         }
 
@@ -414,7 +414,7 @@ namespace ellevo.acquire
         {
             get
             {
-                return read(-2);
+                return read(PROP_MIN_VAL);
             }
         }
 
@@ -426,7 +426,7 @@ namespace ellevo.acquire
         {
             get
             {
-                return read(-3);
+                return read(PROP_STEP_WIDTH);
             }
         }
 
@@ -451,7 +451,7 @@ namespace ellevo.acquire
         /// </example>
         public void read(List<T> sequence)
         {
-            read(sequence, 0, -1);
+            read(sequence, 0, END_OF_LIST);
         }
 
         /// <summary>
@@ -464,7 +464,7 @@ namespace ellevo.acquire
         /// <seealso cref="read(List&lt;T>)"/>
         public void read(List<T> sequence, int start)
         {
-            read(sequence, start, -1);
+            read(sequence, start, END_OF_LIST);
         }
 
         /// <summary>
@@ -525,7 +525,7 @@ namespace ellevo.acquire
         /// <exception cref="AcquirePropHandlingException"/>
         public long[] readAll()
         {
-            return this.read(0, -1);
+            return this.read(0, END_OF_LIST);
         }
 
         /// <summary>

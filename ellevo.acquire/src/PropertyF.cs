@@ -164,7 +164,7 @@ namespace ellevo.acquire
         {
             // Negative indices name constants rather than elements: -1 is Max, -2 is Min and -3 is
             // StepWidth.
-            get { return isConstDefined(-1); }
+            get { return isConstDefined(PROP_MAX_VAL); }
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace ellevo.acquire
         /// </summary>
         public bool hasMinVal
         {
-            get { return isConstDefined(-2); }
+            get { return isConstDefined(PROP_MIN_VAL); }
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace ellevo.acquire
         /// </summary>
         public bool hasStepWidth
         {
-            get { return isConstDefined(-3); }
+            get { return isConstDefined(PROP_STEP_WIDTH); }
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace ellevo.acquire
         /// </summary>
         public double maxVal
         {
-            get { return read(-1); }
+            get { return read(PROP_MAX_VAL); }
         }
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace ellevo.acquire
         /// </summary>
         public double minVal
         {
-            get { return read(-2); }
+            get { return read(PROP_MIN_VAL); }
         }
 
         /// <summary>
@@ -204,7 +204,7 @@ namespace ellevo.acquire
         /// </summary>
         public double stepWidth
         {
-            get { return read(-3); }
+            get { return read(PROP_STEP_WIDTH); }
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace ellevo.acquire
         /// <param name="sequence">Value output sequence</param>
         public void read(List<double> sequence)
         {
-            read(sequence, 0, -1);
+            read(sequence, 0, END_OF_LIST);
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace ellevo.acquire
         /// <param name="start">First position to read</param>
         public void read(List<double> sequence, int start)
         {
-            read(sequence, start, -1);
+            read(sequence, start, END_OF_LIST);
         }
 
         /// <summary>
@@ -265,7 +265,7 @@ namespace ellevo.acquire
         /// </summary>
         public double[] readAll()
         {
-            return read(0, -1);
+            return read(0, END_OF_LIST);
         }
 
         /// <summary>

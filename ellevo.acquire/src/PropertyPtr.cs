@@ -99,7 +99,7 @@ namespace ellevo.acquire
         /// <param name="sequence">List to be filled.</param>
         public void read(List<System.IntPtr> sequence)
         {
-            read(sequence, 0, -1);
+            read(sequence, 0, END_OF_LIST);
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace ellevo.acquire
         /// <param name="start">Start of part being read.</param>
         public void read(List<System.IntPtr> sequence, int start)
         {
-            read(sequence, start, -1);
+            read(sequence, start, END_OF_LIST);
         }
 
         /// <summary>
