@@ -196,8 +196,7 @@ namespace ellevo.acquire
         {
             // The switch uses the native type of the handle, not this object's class. A new typed
             // wrapper is built over the same handle on each call.
-            ComponentType t = ComponentTypeExtension.getType( hObj );
-            switch( t )
+            switch( ComponentTypeExtension.getType( hObj ) )
             {
                 case ComponentType.propInt:
                     return new PropertyI( hObj ).read();
