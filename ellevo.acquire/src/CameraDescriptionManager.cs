@@ -51,13 +51,13 @@ namespace ellevo.acquire
     /// just added. A duplicate name makes Dictionary.Add throw, after the object has already been
     /// appended to the list.
     /// </summary>
-    private static int typeSpecificUpdate<T>(T obj, List<T> descriptions, Dictionary<string, int> map) where T : CameraDescription
+    private static int typeSpecificUpdate<T>(T description, List<T> descriptions, Dictionary<string, int> map) where T : CameraDescription
     //-----------------------------------------------------------------------------
     {
-      int hObj_index = descriptions.Count;
-      descriptions.Add(obj);
-      map.Add((string)obj.name, hObj_index);
-      return hObj_index;
+      int index = descriptions.Count;
+      descriptions.Add(description);
+      map.Add((string)description.name, index);
+      return index;
     }
     //-----------------------------------------------------------------------------
     private void update()
@@ -198,12 +198,12 @@ namespace ellevo.acquire
     {
       // getDescr throws for an unknown prefix; a null result means the prefix was known but no
       // description has that name.
-      CameraDescription cameraDebscr = getDescr(name);
-      if (cameraDebscr == null)
+      CameraDescription description = getDescr(name);
+      if (description == null)
       {
         throw new ArgumentException("No camera description found with name '" + name + "'");
       }
-      return cameraDebscr;
+      return description;
     }
 
     //-----------------------------------------------------------------------------

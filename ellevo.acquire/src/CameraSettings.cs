@@ -164,7 +164,7 @@ namespace ellevo.acquire
       {
         // One TriggerControl per entry of the sublist, in list order; the int index of
         // triggerControl(int) follows this order.
-        foreach (int nr in new ComponentList(hList)) { triggerControls.Add(new TriggerControl(nr)); }
+        foreach (int hTriggerControl in new ComponentList(hList)) { triggerControls.Add(new TriggerControl(hTriggerControl)); }
       }
     }
 
@@ -460,7 +460,7 @@ namespace ellevo.acquire
       if (hasList("TriggerControls", out hList))
       {
         // Same as the COUGAR case: one TriggerControl per sublist entry, in list order.
-        foreach (int nr in new ComponentList(hList)) { triggerControls.Add(new TriggerControl(nr)); }
+        foreach (int hTriggerControl in new ComponentList(hList)) { triggerControls.Add(new TriggerControl(hTriggerControl)); }
       }
     }
 

@@ -209,7 +209,7 @@ namespace ellevo.acquire
 
 			public bool MoveNext()
 			{
-				object componentType;
+				object candidate;
 				do
 				{
 					// The walk ends at the first handle that fails the full check, which includes
@@ -222,14 +222,14 @@ namespace ellevo.acquire
 
 					// The next handle is fetched before the type test. A skipped element still
 					// moves the cursor forward, so the loop always makes progress.
-					componentType = typeof(T) == typeof(int) ? (object)hNextSibling : ellevo.acquire.Component.factory(hNextSibling);
+					candidate = typeof(T) == typeof(int) ? (object)hNextSibling : ellevo.acquire.Component.factory(hNextSibling);
 					hNextSibling = ComponentList.nextSibling(hNextSibling);
-				} while (!(componentType is T));
+				} while (!(candidate is T));
 
 				hasCurrent = true;
 				// This is stored only after a match. Until the first successful MoveNext, Current
 				// throws.
-				_current = (T)componentType;
+				_current = (T)candidate;
 
 				return true;
 			}

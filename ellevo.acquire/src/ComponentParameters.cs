@@ -115,14 +115,14 @@ namespace ellevo.acquire
 			videoOutput = new EnumPropertyI<CameraOutput>(hObj, "VideoOutput");
 			interlacedType = new EnumPropertyI<CameraInterlacedType>(hObj, "InterlacedType");
 
-			int hDad;
+			int hAoi;
 			// When "ActiveVideoAoi" is absent, the aoi fields stay null.
-			if (this.hasList("ActiveVideoAoi", out hDad))
+			if (this.hasList("ActiveVideoAoi", out hAoi))
 			{
-				aoiStartX = new PropertyI(hDad, "X");
-				aoiStartY = new PropertyI(hDad, "Y");
-				aoiWidth = new PropertyI(hDad, "W");
-				aoiHeight = new PropertyI(hDad, "H");
+				aoiStartX = new PropertyI(hAoi, "X");
+				aoiStartY = new PropertyI(hAoi, "Y");
+				aoiWidth = new PropertyI(hAoi, "W");
+				aoiHeight = new PropertyI(hAoi, "H");
 			}
 
 			this.hDrv = hDrv;

@@ -68,9 +68,9 @@ namespace ellevo.acquire
         /// </summary>
         public bool flip()
         {
-            bool t = state;
-            state = !t;
-            return t;
+            bool oldState = state;
+            state = !oldState;
+            return oldState;
         }
 
         public void set()

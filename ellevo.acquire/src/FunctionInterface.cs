@@ -384,17 +384,17 @@ namespace ellevo.acquire
             }
             // The wait sits outside the try block. Only a failed imageRequestSingle restores the
             // mode through the catch path.
-            int i = imageRequestWaitFor(-1);
+            int requestNr = imageRequestWaitFor(-1);
             irc.mode.write(saved);
-            if (i < 0)
+            if (requestNr < 0)
             {
                 throw new AcquireDevMgrException(DevMgrError.DEV_WAIT_FOR_REQUEST_FAILED, "DMR_ImageRequestWaitFor", device);
             }
             // The buffer is built before the unlock, because an unlocked request may be
             // overwritten by the driver.
-            ImageBuffer result = new ImageBuffer(device, i);
+            ImageBuffer result = new ImageBuffer(device, requestNr);
             // This uses the cached list directly, without the refresh that getRequest performs.
-            requests[i].imageRequestUnlock();
+            requests[requestNr].imageRequestUnlock();
             return result;
         }
 
@@ -712,9 +712,9 @@ namespace ellevo.acquire
                 // The list is rebuilt in full rather than patched, so renames and removals are
                 // picked up too.
                 strList.Clear();
-                foreach (int i in compList)
+                foreach (int hEntry in compList)
                 {
-                    strList.Add(StringQueryExtension.getStr(StringQuery.objName, i));
+                    strList.Add(StringQueryExtension.getStr(StringQuery.objName, hEntry));
                 }
                 // The counter is stored only after a complete rebuild. If the rebuild throws, the
                 // next call tries again.

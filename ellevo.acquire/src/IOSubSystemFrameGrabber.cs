@@ -26,16 +26,16 @@ namespace ellevo.acquire
                 // Names shorter than three characters make Substring throw.
                 if (ComponentSearchMode.searchLists.hasComponent(hObj, "SyncOutputs", out hList, 1))
                 {
-                    var li = new ComponentList(hList);
-                    foreach (int handle in li)
+                    var syncOutputs = new ComponentList(hList);
+                    foreach (int handle in syncOutputs)
                     {
-                        var str = StringQuery.objName.getStr(handle).Substring(0, 3);
+                        var prefix = StringQuery.objName.getStr(handle).Substring(0, 3);
                         // Outputs whose prefix is neither "VD-" nor "HD-" are ignored.
-                        if (str == "VD-")
+                        if (prefix == "VD-")
                         {
                             registerVDOutput(handle);
                         }
-                        else if (str == "HD-")
+                        else if (prefix == "HD-")
                         {
                             registerHDOutput(handle);
                         }

@@ -528,10 +528,10 @@ namespace ellevo.acquire
 			// passed to the native call. A negative return code raises an exception naming the
 			// call and the device.
 			StringBuilder sb = new StringBuilder(32);
-			DevMgrError r = DMR_GetImageRequestParamS(device.hDrv, requestNr, param, sb, sb.Capacity);
-			if (r < 0)
+			DevMgrError result = DMR_GetImageRequestParamS(device.hDrv, requestNr, param, sb, sb.Capacity);
+			if (result < 0)
 			{
-				throw new AcquireDevMgrException(r, "DMR_GetImageRequestParamS", device);
+				throw new AcquireDevMgrException(result, "DMR_GetImageRequestParamS", device);
 			}
 			return sb.ToString();
 		}
@@ -1036,33 +1036,33 @@ namespace ellevo.acquire
 				{
 					// Each configuration is numbered with the count registered before it, so
 					// numbers match the indices used by pulseStartConfiguration(nr).
-					foreach (int i in new ComponentList(hObj))
+					foreach (int hConfiguration in new ComponentList(hObj))
 					{
-						registerPulseStartConfiguration(i);
+						registerPulseStartConfiguration(hConfiguration);
 					}
 				}
 
 				if (this.hasList("DigitalInputs", out hObj))
 				{
 					this.inputs = new ComponentList(hObj);
-					foreach (int obj in this.inputs)
+					foreach (int hInput in this.inputs)
 					{
-						this.registerDigitalInput(new PropertyBool(obj));
+						this.registerDigitalInput(new PropertyBool(hInput));
 					}
 				}
 
 				if (this.hasList("DigitalOutputs", out hObj))
 				{
-					foreach (int obj in new ComponentList(hObj))
+					foreach (int hOutput in new ComponentList(hObj))
 					{
 						// Only list entries in DigitalOutputs count as outputs; any other
 						// component there is skipped. Each output's level is its "State" property,
 						// and its description is the list's own name.
-						if (ComponentType.list.check(obj))
+						if (ComponentType.list.check(hOutput))
 						{
 							// All outputs are registered with number 0; they are told apart by
 							// their position in vOutputs and by the name passed as description.
-							this.registerDigitalOutput(new PropertyBool(obj, "State"), 0, StringQuery.objName.getStr(obj));
+							this.registerDigitalOutput(new PropertyBool(hOutput, "State"), 0, StringQuery.objName.getStr(hOutput));
 						}
 					}
 				}
@@ -1087,11 +1087,11 @@ namespace ellevo.acquire
 				// properties are read, so every bit of the result comes from the same update.
 				DigitalInput.updateAllPins(this.hDrv);
 				int i = 0;
-				foreach (int index in this.inputs)
+				foreach (int hInput in this.inputs)
 				{
 					// A new wrapper is built around each handle instead of reusing vInputs, so
 					// each bit follows the order of the inputs list itself.
-					PropertyBool prop = new PropertyBool(index);
+					PropertyBool prop = new PropertyBool(hInput);
 					// Input bit i is the i-th entry of the DigitalInputs list in enumeration
 					// order, e.g. inputs 0 and 2 high with input 1 low gives 0b101 = 5. The shift
 					// is done on int, so input 31 lands in the sign bit before the cast and inputs

@@ -194,7 +194,7 @@ namespace ellevo
 
                 public IEnumerator<UserDataEntry> GetEnumerator()
                 {
-                    return new UserDatEntryEnumerator( userData, entries );
+                    return new UserDataEntryEnumerator( userData, entries );
                 }
                 System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
                 {
@@ -206,7 +206,7 @@ namespace ellevo
             /// Keeps only the numeric index of the current entry. Current rebuilds a UserDataEntry
             /// from it on each read.
             /// </summary>
-            private class UserDatEntryEnumerator : IEnumerator<UserDataEntry>
+            private class UserDataEntryEnumerator : IEnumerator<UserDataEntry>
             {
                 private readonly UserData userData;
                 private readonly IEnumerator<int> listEnum;
@@ -216,7 +216,7 @@ namespace ellevo
                 /// </summary>
                 private int currentIndex = -1;
 
-                internal UserDatEntryEnumerator(UserData ud, ComponentList entry_list)
+                internal UserDataEntryEnumerator(UserData ud, ComponentList entry_list)
                 {
                     userData = ud;
                     listEnum = entry_list.GetEnumerator();
