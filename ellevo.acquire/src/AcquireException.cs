@@ -3,7 +3,7 @@ using System;
 namespace ellevo.acquire
 {
 	/// <summary>
-	/// Base class for all Exceptions in mv.acquire.
+	/// Base class for all Exceptions in ellevo.acquire.
 	/// </summary>
 	public class AcquireException : Exception
 	{

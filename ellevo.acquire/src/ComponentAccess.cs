@@ -113,7 +113,7 @@ namespace ellevo.acquire
 		/// </summary>
 		/// <param name="hObj">The component internal handle.</param>
 		/// <param name="componentType">Type of the component.</param>
-		/// <exception cref="mv.acquire.AcquirePropHandlingException">Thrown if the types do not match.</exception>
+		/// <exception cref="ellevo.acquire.AcquirePropHandlingException">Thrown if the types do not match.</exception>
 		protected ComponentAccess(int hObj, ComponentType componentType)
 			: this(hObj)
 		{

@@ -485,7 +485,7 @@ namespace ellevo.acquire
 		/// </summary>
 		public readonly PropertyI resultQueue;	///<param></param>
 		/// <summary>
-		/// [ro] Defines the number of the request that in the result queue that should be returned to the user with a 'imageRequestWaitFor|getResult' call. If 'RequestToUse' is <template type="link" kind="named" href="mv.impact.acquire.annotated.html#mv_impact_acquire_ImageRequestControlMode_ManualGet">ImageRequestControlMode::ManualGet</template> this value maps to the index of the buffer queue(s) which is(are) returned to the user.
+		/// [ro] Defines the number of the request that in the result queue that should be returned to the user with a 'imageRequestWaitFor|getResult' call. If 'RequestToUse' is ImageRequestControlMode::ManualGet this value maps to the index of the buffer queue(s) which is(are) returned to the user.
 		/// </summary>
 		public readonly PropertyI requestToUse;	///<param></param>
 
@@ -1173,4 +1173,4 @@ namespace ellevo.acquire
 			}
 		}
 	} // class IOSubSystemBlueCOUGAR
-} // namespace mv.acquire
+} // namespace ellevo.acquire

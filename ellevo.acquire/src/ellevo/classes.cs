@@ -73,7 +73,7 @@ namespace ellevo
             /// <returns>
             /// A valid @b UserDataEntry.
             /// </returns>
-            /// <exception cref="mv.acquire.AcquireDevMgrException"> if method call failed as a result of a runtime error </exception>
+            /// <exception cref="ellevo.acquire.AcquireDevMgrException"> if method call failed as a result of a runtime error </exception>
             /// <example>
             /// @code{.cs}
             /// UserData ud = pDev.userData;
@@ -102,7 +102,7 @@ namespace ellevo
             /// <summary>
             /// <b> Deletes an entry for user data on a device. </b>
             /// </summary>
-            /// <exception cref="mv.acquire.AcquireDevMgrException"> if method call failed as a result of a runtime error </exception>
+            /// <exception cref="ellevo.acquire.AcquireDevMgrException"> if method call failed as a result of a runtime error </exception>
             /// <example>
             /// @code{.cs}
             /// UserData ud = pDev.userData;
@@ -156,7 +156,7 @@ namespace ellevo
             /// This can take from a few 10 ms up to a few seconds, depending on the device and the amount of data.
             /// </para>
             /// </summary>
-            /// <exception cref="mv.acquire.AcquireDevMgrException"> if method call failed as a result of a runtime error </exception>
+            /// <exception cref="ellevo.acquire.AcquireDevMgrException"> if method call failed as a result of a runtime error </exception>
             /// <example>
             /// @code{.cs}
             /// UserData ud = pDev.userData;
