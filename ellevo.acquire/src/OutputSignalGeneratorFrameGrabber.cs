@@ -35,12 +35,12 @@ namespace ellevo.acquire
             }
         }
 
-        readonly Dictionary<string, OutputProperties> m_mOutputs = new Dictionary<string, OutputProperties>();
+        readonly Dictionary<string, OutputProperties> mOutputs = new Dictionary<string, OutputProperties>();
 
         private OutputProperties getOutputProperties(DigitalOutput output)
         {
             OutputProperties ret;
-            if (m_mOutputs.TryGetValue(output.description, out ret))
+            if (mOutputs.TryGetValue(output.description, out ret))
             {
                 return ret;
             }
@@ -423,7 +423,7 @@ namespace ellevo.acquire
 
         private void addOutputProperty(int handle)
         {
-            m_mOutputs.Add(StringQuery.objName.getStr(handle), new OutputProperties(handle));
+            mOutputs.Add(StringQuery.objName.getStr(handle), new OutputProperties(handle));
         }
     }
 
