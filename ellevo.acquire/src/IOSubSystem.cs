@@ -114,15 +114,15 @@ namespace ellevo.acquire
 		/// <group name="category.IOSubSystem.RTCtrProgram">Information about the real-time controller(s)</group>
 		protected void registerAllRTCtrPrograms(int cnt)
 		{
-			int hObj;
+			int hList;
 			// Probes the indices 0 to cnt-1. A missing index leaves a gap in the numbering but not
 			// in the RTCtrPrograms list, so a list position does not have to equal the controller
 			// index.
 			for (uint i = 0; i < cnt; i++)
 			{
-				if (DeviceListType.RTCtr.hasList(hDrv, i, out hObj))
+				if (DeviceListType.RTCtr.hasList(hDrv, i, out hList))
 				{
-					registerRTCtrProgram(hObj);
+					registerRTCtrProgram(hList);
 				}
 			}
 		}

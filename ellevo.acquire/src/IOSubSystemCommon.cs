@@ -10,30 +10,30 @@ namespace ellevo.acquire
 		{
 			if (isOK)
 			{
-				int hObj;
+				int hList;
 
-				if (this.hasList("PulseStartConfigurations", out hObj))
+				if (this.hasList("PulseStartConfigurations", out hList))
 				{
 					// Each configuration is numbered with the count registered before it, so
 					// numbers match the indices used by pulseStartConfiguration(nr).
-					foreach (int hConfiguration in new ComponentList(hObj))
+					foreach (int hConfiguration in new ComponentList(hList))
 					{
 						registerPulseStartConfiguration(hConfiguration);
 					}
 				}
 
-				if (this.hasList("DigitalInputs", out hObj))
+				if (this.hasList("DigitalInputs", out hList))
 				{
-					this.inputs = new ComponentList(hObj);
+					this.inputs = new ComponentList(hList);
 					foreach (int hInput in this.inputs)
 					{
 						this.registerDigitalInput(new PropertyBool(hInput));
 					}
 				}
 
-				if (this.hasList("DigitalOutputs", out hObj))
+				if (this.hasList("DigitalOutputs", out hList))
 				{
-					foreach (int hOutput in new ComponentList(hObj))
+					foreach (int hOutput in new ComponentList(hList))
 					{
 						// Only list entries in DigitalOutputs count as outputs; any other
 						// component there is skipped. Each output's level is its "State" property,
@@ -47,12 +47,12 @@ namespace ellevo.acquire
 					}
 				}
 
-				if (this.hasList("HardwareRealTimeController", out hObj))
+				if (this.hasList("HardwareRealTimeController", out hList))
 				{
 					// The list size is only used as the number of RT controller indices to probe;
 					// indices without a matching list are skipped, so RTCtrProgramCount can be
 					// smaller than this size.
-					this.registerAllRTCtrPrograms(new ComponentList(hObj).size);
+					this.registerAllRTCtrPrograms(new ComponentList(hList).size);
 				}
 			} // isOK
 		} // IOSubSystemCommon(Device)

@@ -130,13 +130,13 @@ namespace ellevo.acquire
 				// classes; for all other classes they stay null.
 				if ((deviceClass == DeviceClass.camera) || (deviceClass == DeviceClass.intelligentCamera))
 				{
-					int hObj;
-					if (hasList("Camera", out hObj))
+					int hCameraObj;
+					if (hasList("Camera", out hCameraObj))
 					{
-						sensorXRes = new PropertyI(hObj, "SensorXRes");
-						sensorYRes = new PropertyI(hObj, "SensorYRes");
-						sensorColorMode = new EnumPropertyI<InfoSensorColorMode>(hObj, "SensorColorMode");
-						sensorType = new EnumPropertyI<InfoSensorType>(hObj, "SensorType");
+						sensorXRes = new PropertyI(hCameraObj, "SensorXRes");
+						sensorYRes = new PropertyI(hCameraObj, "SensorYRes");
+						sensorColorMode = new EnumPropertyI<InfoSensorColorMode>(hCameraObj, "SensorColorMode");
+						sensorType = new EnumPropertyI<InfoSensorType>(hCameraObj, "SensorType");
 					}
 				}
 			}
@@ -213,8 +213,8 @@ namespace ellevo.acquire
 			{
 				string product = device.product;
 
-				int hObj;
-				if (hasList("Camera", out hObj))
+				int hCameraObj;
+				if (hasList("Camera", out hCameraObj))
 				{
 					// Versions are only attached for products that start with "mv" and whose
 					// character at index 13 is not 'S'. The name must be at least 14 characters
@@ -223,18 +223,18 @@ namespace ellevo.acquire
 					// the base text.
 					if (product.StartsWith("mv") && (product[13] != 'S'))
 					{
-						deviceBootloaderVersion = new PropertyI64(hObj, "DeviceBootloaderVersion");
-						deviceRFSVersion = new PropertyI64(hObj, "DeviceRFSVersion");
-						deviceKernelVersion = new PropertyI64(hObj, "DeviceKernelVersion");
-						deviceFPGAVersion = new PropertyI64(hObj, "DeviceFPGAVersion");
-						deviceStatus = new PropertyI64(hObj, "DeviceStatus");
-						deviceStatusMessage = new PropertyS(hObj, "DeviceStatusMessage");
-						deviceSensorRevision = new PropertyI64(hObj, "DeviceSensorRevision");
+						deviceBootloaderVersion = new PropertyI64(hCameraObj, "DeviceBootloaderVersion");
+						deviceRFSVersion = new PropertyI64(hCameraObj, "DeviceRFSVersion");
+						deviceKernelVersion = new PropertyI64(hCameraObj, "DeviceKernelVersion");
+						deviceFPGAVersion = new PropertyI64(hCameraObj, "DeviceFPGAVersion");
+						deviceStatus = new PropertyI64(hCameraObj, "DeviceStatus");
+						deviceStatusMessage = new PropertyS(hCameraObj, "DeviceStatusMessage");
+						deviceSensorRevision = new PropertyI64(hCameraObj, "DeviceSensorRevision");
 					}
 
 					// Created whenever a "Camera" list exists, independent of the product check
 					// above.
-					clientConnectionState = new PropertyI(hObj, "ClientConnectionState");
+					clientConnectionState = new PropertyI(hCameraObj, "ClientConnectionState");
 				}
 			}
 		}
