@@ -237,8 +237,8 @@ namespace ellevo.acquire
             // Clears the list before filling it, so any earlier contents are replaced, not
             // appended to.
             sequence.Clear();
-            double[] d = read(start, end);
-            sequence.AddRange(d);
+            double[] values = read(start, end);
+            sequence.AddRange(values);
         }
 
         /// <summary>
@@ -249,15 +249,15 @@ namespace ellevo.acquire
         public unsafe double[] read(int start, int end)
         {
             // An end of -1 stands for the end of the sequence, as readAll uses it.
-            int num = valuesToRead(start, end);
-            double[] d = new double[num];
+            int numValues = valuesToRead(start, end);
+            double[] values = new double[numValues];
             PropHandlingError result;
-            fixed (double* ptr = d)
+            fixed (double* ptr = values)
             {
-                result = OBJ_GetFArray(hObj, ptr, num, start);
+                result = OBJ_GetFArray(hObj, ptr, numValues, start);
             }
             if (result < 0) throw new AcquirePropHandlingException(result, hObj, "OBJ_GetFArray");
-            return d;
+            return values;
         }
 
         /// <summary>
