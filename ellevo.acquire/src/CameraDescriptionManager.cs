@@ -56,7 +56,7 @@ namespace ellevo.acquire
     {
       int index = descriptions.Count;
       descriptions.Add(description);
-      map.Add((string)description.name, index);
+      map.Add(description.name, index);
       return index;
     }
     //-----------------------------------------------------------------------------
